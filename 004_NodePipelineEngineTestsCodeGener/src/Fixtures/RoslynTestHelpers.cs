@@ -1,0 +1,57 @@
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures;
+
+public static class RoslynTestHelpers
+{
+    public static INamedTypeSymbol GetNamedTypeSymbolFromSource(string fullTypeName, string sourceFilesDirectory)
+    {
+        // Files are sorted by path so the syntax trees and lookup order stay the same on every
+        // run.
+        var sourceFilepaths = Directory.GetFiles(sourceFilesDirectory)
+            .Where(x => x.EndsWith(".cs"))
+            .OrderBy(x => x);
+
+        // Select is lazy, so the files are read again each time the sequence is enumerated.
+        var sourceTexts = sourceFilepaths.Select(File.ReadAllText);
+
+        var syntaxTrees = sourceTexts.Select(t => CSharpSyntaxTree.ParseText(t));
+        var compilation = CSharpCompilation.Create("csharpSymbolCodeGeneratorTests", syntaxTrees);
+
+        // LookupNamespacesAndTypes at position 0 gives the symbols visible at the start of each
+        // tree, and one type can be reported by several trees.
+        var typeSymbols = ( from t in syntaxTrees
+                            let semanticModel = compilation.GetSemanticModel(t)
+                            from typeSymbol in semanticModel.LookupNamespacesAndTypes(0)
+                            where typeSymbol is INamedTypeSymbol
+                            select typeSymbol ).OfType<INamedTypeSymbol>();
+
+        // The loop walks a snapshot taken by ToList, so nested types appended to typeSymbols are
+        // never visited; only the first level of nested types is searched.
+        foreach (var namedTypeSymbol in typeSymbols.ToList())
+        {
+            // The match is against the display string, which for nested types joins with a dot, as
+            // in Outer.Inner.
+            if (namedTypeSymbol.ToDisplayString() == fullTypeName)
+                return namedTypeSymbol;
+
+            foreach (var typeInSymbol in namedTypeSymbol.GetTypeMembers().ToList())
+            {
+                if (typeInSymbol is null)
+                    continue;
+
+                if (typeInSymbol.ToDisplayString() == fullTypeName)
+                    return typeInSymbol;
+
+                typeSymbols = typeSymbols.Append(typeInSymbol);
+            }
+        }
+
+        // This is reached when no top-level or first-level nested type matches the full name.
+        throw new Exception($"{nameof(GetNamedTypeSymbolFromSource)} was unable to resolve {fullTypeName} from source files.");
+    }
+}

@@ -1,0 +1,6 @@
+namespace NodePipeline.Application.ImageProcessing
+{
+    public static class GaussianKernel
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using NodePipeline.Abstractions.Interfaces.Nodes;
+
+namespace NodePipeline.Engine.Utils;
+
+public static class NodeFieldCodeGenerator
+{
+    public static string GenerateFieldCode(string nodeId, string name, FieldDirection direction)
+    {
+        var dir = FieldDirectionToString(direction);
+        // Builds a code such as "IN_n1.value" or "PARAM_n1.limit": the upper-cased direction, an
+        // underscore, the node id, a dot and the field name.
+        return $"{dir.ToUpper()}_{nodeId}.{name}";
+    }
+        
+    /// <summary>
+    /// Any direction outside In, Out and Param throws instead of producing a code.
+    /// </summary>
+    private static string FieldDirectionToString(FieldDirection direction)
+    {
+        return direction switch
+        {
+            FieldDirection.In => "in",
+            FieldDirection.Out => "out",
+            FieldDirection.Param => "param",
+            _ => throw new ArgumentOutOfRangeException(nameof(direction), direction, null)
+        };
+    }
+}

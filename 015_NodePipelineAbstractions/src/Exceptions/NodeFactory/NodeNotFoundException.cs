@@ -1,0 +1,11 @@
+namespace NodePipeline.Abstractions.Exceptions.NodeFactory;
+
+/// <summary>
+/// Raised when a node id cannot be found in the pipeline.
+/// </summary>
+public class NodeNotFoundException(string pipelineId, string nodeType, string nodeId)
+    : PipelineException(pipelineId, nameof(NodeWasNotInitializedException))
+{
+    public string NodeType { get; } = nodeType;
+    public string NodeId   { get; } = nodeId;
+}

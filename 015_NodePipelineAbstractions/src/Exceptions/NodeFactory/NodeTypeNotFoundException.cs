@@ -1,0 +1,10 @@
+namespace NodePipeline.Abstractions.Exceptions.NodeFactory;
+
+/// <summary>
+/// Not tied to a pipeline, so it derives from Exception and carries only the node type.
+/// </summary>
+public class NodeTypeNotFoundException(string nodeType)
+    : Exception(nameof(NodeWasNotInitializedException))
+{
+    public string NodeType { get; } = nodeType;
+}

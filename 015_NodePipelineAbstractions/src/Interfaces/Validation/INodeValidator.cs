@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace NodePipeline.Abstractions.Interfaces.Validation
+{
+    public interface INodeValidator
+    {
+        /// <summary>
+        /// fieldResults is read-only here, while portResults is handed over as a mutable
+        /// dictionary.
+        /// </summary>
+        NodeValidationResult Validate(
+            Dictionary<string, object> nodeFields,
+            IReadOnlyDictionary<string, NodeFieldValidationResult> fieldResults,
+            Dictionary<string, NodeFieldValidationResult> portResults );
+    }
+}

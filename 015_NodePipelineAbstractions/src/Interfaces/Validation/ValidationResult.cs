@@ -1,0 +1,11 @@
+namespace NodePipeline.Abstractions.Interfaces.Validation;
+
+/// <summary>
+/// The members are ordered from least to most severe.
+/// </summary>
+public enum ValidationResult
+{
+    Valid,
+    HasWarnings,
+    HasErrors,
+}

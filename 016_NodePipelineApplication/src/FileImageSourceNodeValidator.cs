@@ -1,0 +1,26 @@
+using NodePipeline.Abstractions.Interfaces;
+using NodePipeline.Abstractions.Interfaces.Nodes;
+using NodePipeline.Abstractions.Models.Validation;
+using NodePipeline.Abstractions.Validators;
+
+namespace NodePipeline.Application
+{
+    public class FileImageSourceNodeValidator(IPipelineLocalizationProvider localizer) : NodeValidatorBase(localizer)
+    {
+        public override NodeValidationResult Validate(Dictionary<string, object> nodeFields, IReadOnlyDictionary<string, List<NodeFieldValidationResult>> fieldResults, Dictionary<string, List<NodeFieldValidationResult>> portResults)
+        {
+            // Builds the same path as the node's Execute, so a leading dot on Extension does not
+            // produce "name..png".
+            var fullPath = Path.Combine((string)nodeFields["Directory"], (string)nodeFields["FileName"] + '.' + ((string)nodeFields["Extension"]).TrimStart('.'));
+
+            // A relative path is resolved against the application base directory, not the current
+            // working directory.
+            if (!Path.IsPathRooted(fullPath))
+                fullPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fullPath);
+
+            // Only checks existence; the file is not decoded here, so a corrupt file still passes.
+            return File.Exists(fullPath) ? SuccessResult : new NodeValidationResult(ValidationResult.Error,
+                Localizer.GetLocalizedString("FileNotFound", Culture, fullPath), fieldResults, portResults);
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System.ComponentModel.DataAnnotations;
+using NodePipeline.Abstractions.Attributes;
+using NodePipeline.Abstractions.Attributes.Validation.Node;
+using NodePipeline.Abstractions.Attributes.Validation.NodeField;
+using NodePipeline.Abstractions.Interfaces.Nodes;
+using NodePipeline.Abstractions.Models;
+
+
+namespace NodePipeline.Application.Nodes
+{
+    [HasNodeValidator(typeof(FileImageSourceNodeValidator))]
+    public class FileImageSourceNode : INode
+    {
+
+        /// <summary>
+        /// Never throws on load failure; downstream nodes should check ImageLoaded before using
+        /// Output.
+        /// </summary>
+        public void Execute()
+        {
+            // A leading dot is stripped so ".png" and "png" give the same file name.
+            string fullPath = Path.Combine(Directory.Value, FileName.Value + "." + Extension.Value.TrimStart('.'));
+            try
+            {
+
+                ImageBuffer buffer = ImageLoader.Load(fullPath);
+                Output.Value = buffer;
+
+                ImageLoaded.Value = true;
+
+            }
+            catch
+            {
+                Output.Value = null;
+                ImageLoaded.Value = false;
+            }
+        }
+        [NodeField(FieldDirection.Optional)]
+        [Required]
+        [HasMinLength(1)]
+        public NodeField<string> FileName { get; set; } = null!;
+        [NodeField(FieldDirection.Optional)]
+        [Required]
+        [HasLengthBetween(1, 10)]
+        public NodeField<string> Extension { get; set; } = null!;
+        [NodeField(FieldDirection.Optional)]
+        [Required]
+        [HasMinLength(1)]
+        public NodeField<string> Directory { get; set; } = null!;
+        [NodeField(FieldDirection.Output)]
+        public NodeField<ImageBuffer?> Output { get; set; } = null!;
+        [NodeField(FieldDirection.Output)]
+        public NodeField<bool> ImageLoaded { get; set; } = null!;
+    }
+}

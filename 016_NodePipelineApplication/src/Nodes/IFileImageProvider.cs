@@ -1,0 +1,7 @@
+namespace NodePipeline.Application.Nodes
+{
+    public interface IFileImageProvider
+    {
+        ImageBuffer GetNextImage();
+    }
+}

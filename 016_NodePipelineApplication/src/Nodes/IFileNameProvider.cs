@@ -1,0 +1,7 @@
+namespace NodePipeline.Application.Nodes
+{
+    public interface IFileNameProvider
+    {
+        string GetNextFileName();
+    }
+}
