@@ -65,7 +65,7 @@ public class PipelineLocalizationProvider : IPipelineLocalizationProvider
     /// <summary>
     /// Retrieve a localized message, applying args using format-string placeholders.
     /// </summary>
-    public string GetMessage(string key, CultureInfo culture, params object[] args)
+    public string GetLocalizedString(string key, CultureInfo culture, params object[] args)
     {
         // Only the two-letter language is used, so "ru-RU" and "ru" resolve alike. An override
         // registered with locale "en-US" never matches, because lookups build "en:" keys.

@@ -27,20 +27,20 @@ public class PipelineRegistrationResult
     /// inner dictionary may be empty. For example, a node with HasErrors whose only failing field
     /// is a port still appears here with zero parameters.
     /// </summary>
-    private Dictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> _errorParameters;
+    private Dictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> _errorParameters;
     /// <summary>
-    /// The warning views select nodes whose result is anything but Success, not only HasWarnings.
+    /// The warning views select nodes whose result is anything but Valid, not only HasWarnings.
     /// Warning fields inside nodes with errors are therefore included.
     /// </summary>
-    private Dictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> _warningParameters;
+    private Dictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> _warningParameters;
     /// <summary>
-    /// The Invalid views filter with IsValid(TreatWarningsAsErrors), both per node and per field.
+    /// The Invalid views keep what fails IsValid(TreatWarningsAsErrors), both per node and per field.
     /// Their content is fixed by the flag passed to the constructor.
     /// </summary>
-    private Dictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> _invalidParameters;
-    private Dictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> _errorPorts;
-    private Dictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> _warningPorts;
-    private Dictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> _invalidPorts;
+    private Dictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> _invalidParameters;
+    private Dictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> _errorPorts;
+    private Dictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> _warningPorts;
+    private Dictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> _invalidPorts;
     
     /// <summary>
     /// The totals are cached after the first read, which also fills the nested caches they sum.
@@ -121,92 +121,78 @@ public class PipelineRegistrationResult
     /// </summary>
     public IReadOnlyDictionary<string, NodeValidationResult> InvalidNodes =>
         (_invalidNodes ??= _nodeValidationResults
-            .Where(q => q.Value.Result.IsValid(TreatWarningsAsErrors)) 
+            .Where(q => !q.Value.Result.IsValid(TreatWarningsAsErrors))
             .ToDictionary(q => q.Key, q => q.Value)).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of parameter validation errors keyed by <see cref="NodeModel.Id"/> and then by parameter Key.
     /// </summary>
-    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> ErrorParameters =>
+    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> ErrorParameters =>
         (_errorParameters ??= NodeErrors
             .ToDictionary(q => q.Key, q =>
-                    (IReadOnlyDictionary<string, NodeFieldValidationResult>)q.Value.ParameterResults
-                        .Where((x) => x.Value.Result == ValidationResult.HasErrors)
-                        .ToDictionary(x => x.Key, x => x.Value)
-                        .AsReadOnly())).AsReadOnly();
+                    Select(q.Value.ParameterResults, r => r == ValidationResult.HasErrors))).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of parameter validation warnings keyed by <see cref="NodeModel.Id"/> and then by parameter Key.
     /// </summary>
-    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> WarningParameters =>
+    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> WarningParameters =>
         (_warningParameters ??= NodeValidationResults
-            .Where(q => q.Value.Result != ValidationResult.Success)
+            .Where(q => q.Value.Result != ValidationResult.Valid)
             .ToDictionary(q => q.Key, 
-                q => (IReadOnlyDictionary<string, NodeFieldValidationResult>)q.Value.ParameterResults
-                    .Where((x) => x.Value.Result == ValidationResult.HasWarnings)
-                    .ToDictionary(x => x.Key, x => x.Value)
-                    .AsReadOnly())).AsReadOnly();
+                q => Select(q.Value.ParameterResults, r => r == ValidationResult.HasWarnings))).AsReadOnly();
 
     /// <summary>
     /// Gets a dictionary of parameter validation results from <see cref="InvalidNodes"/>, keyed by <see cref="NodeModel.Id"/> and then by parameter Key.
     /// Depends on <see cref="TreatWarningsAsErrors"/> if warnings are considered.
     /// </summary>
-    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> InvalidParameters =>
+    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> InvalidParameters =>
         (_invalidParameters ??= InvalidNodes
             .ToDictionary(q => q.Key, q =>
-                    (IReadOnlyDictionary<string, NodeFieldValidationResult>)q.Value.ParameterResults
-                        .Where((x) => x.Value.Result.IsValid(TreatWarningsAsErrors))
-                        .ToDictionary(x => x.Key, x => x.Value)
-                        .AsReadOnly())).AsReadOnly();
+                    Select(q.Value.ParameterResults, r => !r.IsValid(TreatWarningsAsErrors)))).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of port validation errors keyed by <see cref="NodeModel.Id"/> and then by port Key.
     /// </summary>
-    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> ErrorPorts =>
+    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> ErrorPorts =>
         (_errorPorts ??= NodeErrors
             .ToDictionary(q => q.Key, q =>
-                (IReadOnlyDictionary<string, NodeFieldValidationResult>)q.Value.PortResults
-                    .Where((x) => x.Value.Result == ValidationResult.HasErrors)
-                    .ToDictionary(x => x.Key, x => x.Value)
-                    .AsReadOnly())).AsReadOnly();
+                Select(q.Value.PortResults, r => r == ValidationResult.HasErrors))).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of port validation warnings keyed by <see cref="NodeModel.Id"/> and then by port Key.
     /// </summary>
-    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> WarningPorts =>
+    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> WarningPorts =>
         (_warningPorts ??= NodeValidationResults
-            .Where(q => q.Value.Result != ValidationResult.Success)
+            .Where(q => q.Value.Result != ValidationResult.Valid)
             .ToDictionary(q => q.Key, 
-                q => (IReadOnlyDictionary<string, NodeFieldValidationResult>)q.Value.PortResults
-                    .Where((x) => x.Value.Result == ValidationResult.HasWarnings)
-                    .ToDictionary(x => x.Key, x => x.Value)
-                    .AsReadOnly())).AsReadOnly();
+                q => Select(q.Value.PortResults, r => r == ValidationResult.HasWarnings))).AsReadOnly();
 
     /// <summary>
     /// Gets a dictionary of port validation results from <see cref="InvalidNodes"/>, keyed by <see cref="NodeModel.Id"/> and then by port Key.
     /// Depends on <see cref="TreatWarningsAsErrors"/> if warnings are considered.
     /// </summary>
-    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, NodeFieldValidationResult>> InvalidPorts =>
+    public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> InvalidPorts =>
         (_invalidPorts ??= InvalidNodes
             .ToDictionary(q => q.Key, q =>
-                    (IReadOnlyDictionary<string, NodeFieldValidationResult>)q.Value.PortResults
-                        .Where((x) => x.Value.Result.IsValid(TreatWarningsAsErrors))
-                        .ToDictionary(x => x.Key, x => x.Value)
-                        .AsReadOnly())).AsReadOnly();
+                    Select(q.Value.PortResults, r => !r.IsValid(TreatWarningsAsErrors)))).AsReadOnly();
 
     /// <summary>
-    /// Gets the total count of warning parameters and ports across all nodes.
+    /// Gets the total count of warning parameter and port results across all nodes, plus the nodes
+    /// whose warning stands only at node level.
     /// </summary>
     public int WarningsCount =>
-        _warningsCount ??= WarningParameters.Sum(q => q.Value.Count) +
-                           WarningPorts.Sum(q => q.Value.Count);
+        _warningsCount ??= WarningParameters.Sum(q => q.Value.Values.Sum(x => x.Count)) +
+                           WarningPorts.Sum(q => q.Value.Values.Sum(x => x.Count)) +
+                           CountNodeLevel(NodeWarnings, WarningParameters, WarningPorts);
     
     /// <summary>
-    /// Gets the total count of error parameters and ports across all nodes.
+    /// Gets the total count of error parameter and port results across all nodes, plus the nodes
+    /// whose error stands only at node level.
     /// </summary>
     public int ErrorsCount =>
-        _errorsCount ??=ErrorParameters.Sum(q => q.Value.Count) +
-                        ErrorPorts.Sum(q => q.Value.Count);
+        _errorsCount ??=ErrorParameters.Sum(q => q.Value.Values.Sum(x => x.Count)) +
+                        ErrorPorts.Sum(q => q.Value.Values.Sum(x => x.Count)) +
+                        CountNodeLevel(NodeErrors, ErrorParameters, ErrorPorts);
 
     /// <summary>
     /// Gets a dictionary of all nodes whose validation result is not a success.
@@ -217,8 +203,28 @@ public class PipelineRegistrationResult
         // Unlike the properties, this is rebuilt on every call and returns a new dictionary each
         // time. It has the same node selection as the warning views.
         return NodeValidationResults
-            .Where(q => q.Value.Result != ValidationResult.Success)
+            .Where(q => q.Value.Result != ValidationResult.Valid)
             .ToDictionary(kvp => kvp.Key, kvp => kvp.Value)
             .AsReadOnly();
     }
+
+    /// <summary>
+    /// Keeps the fields that hold a matching result, each with only its matching results.
+    /// </summary>
+    private static IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>> Select(
+        IReadOnlyDictionary<string, List<NodeFieldValidationResult>> fieldResults, Func<ValidationResult, bool> predicate)
+        => fieldResults
+            .Where(x => x.Value.Any(r => predicate(r.Result)))
+            .ToDictionary(x => x.Key, x => (IReadOnlyList<NodeFieldValidationResult>)x.Value.Where(r => predicate(r.Result)).ToList())
+            .AsReadOnly();
+
+    /// <summary>
+    /// Counts the nodes whose own result has this severity while none of their parameters and ports
+    /// has it, such as a node validator's error.
+    /// </summary>
+    private static int CountNodeLevel(
+        IReadOnlyDictionary<string, NodeValidationResult> nodes,
+        IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> parameters,
+        IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> ports)
+        => nodes.Keys.Count(id => parameters.GetValueOrDefault(id)?.Count is null or 0 && ports.GetValueOrDefault(id)?.Count is null or 0);
 }

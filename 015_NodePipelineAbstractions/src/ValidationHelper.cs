@@ -8,7 +8,7 @@ using NodePipeline.Abstractions.Interfaces.Validation;
 /// </summary>
 public static class ValidationHelper
 {
-    public static bool IsValid(ValidationResult validationResult, bool treatWarningsAsErrors)
+    public static bool IsValid(this ValidationResult validationResult, bool treatWarningsAsErrors)
         => validationResult == ValidationResult.Valid
            || (!treatWarningsAsErrors && validationResult == ValidationResult.HasWarnings);
 }

@@ -8,18 +8,6 @@ using Xunit;
 
 namespace NodePipeline.Configuration.Yaml.Tests;
 
-/// <summary>
-/// Empty placeholder test; it always passes and checks nothing.
-/// </summary>
-public class UnitTest1
-{
-    [Fact]
-    public void Test1()
-    {
-    }
-}
-
-
 public class YamlEditorConfigLoaderTests
 {
     // ─── Тестовые данные ──────────────────────────────────────────────────────
@@ -208,23 +196,21 @@ public class YamlGraphLoaderTests
     }
 
     /// <summary>
-    /// The two loaders fail differently on an empty stream: the editor loader raises
-    /// YamlFileIsEmptyException, while the graph loader lets a YamlDotNet YamlException through, so
-    /// a shared empty-file check would break one of these tests.
+    /// The graph loader reads through the editor loader, so an empty stream raises the same
+    /// YamlFileIsEmptyException.
     /// </summary>
     [Fact]
     public void ThrowsOnEmptyYaml()
     {
         var loader = new YamlGraphLoader(null);
 
-        var ex = Assert.Throws<YamlDotNet.Core.YamlException>(() =>
+        var ex = Assert.Throws<YamlFileIsEmptyException>(() =>
         {
             using var stream = new MemoryStream(Encoding.UTF8.GetBytes(""));
             loader.Load(stream);
         });
 
-        // Only a case-insensitive "expected" fragment is checked, so rewording the parser message
-        // elsewhere can fail this test even when the exception type is unchanged.
-        Assert.Contains("expected", ex.Message, StringComparison.OrdinalIgnoreCase);
+        // A memory stream has no file name to report.
+        Assert.Null(ex.FileName);
     }
 }

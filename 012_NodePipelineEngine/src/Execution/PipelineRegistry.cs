@@ -197,8 +197,8 @@ public class PipelineRegistry
     
     private static bool IsValid(ValidationResult validationResult, bool treatWarningsAsErrors)
     {
-        return validationResult == ValidationResult.Success
-               || (!treatWarningsAsErrors && validationResult == ValidationResult.Warning);
+        return validationResult == ValidationResult.Valid
+               || (!treatWarningsAsErrors && validationResult == ValidationResult.HasWarnings);
     }
 
     public bool Remove(string name)

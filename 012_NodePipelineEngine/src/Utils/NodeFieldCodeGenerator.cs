@@ -13,15 +13,15 @@ public static class NodeFieldCodeGenerator
     }
         
     /// <summary>
-    /// Any direction outside In, Out and Param throws instead of producing a code.
+    /// Any direction outside Input, Output and Parameter throws instead of producing a code.
     /// </summary>
     private static string FieldDirectionToString(FieldDirection direction)
     {
         return direction switch
         {
-            FieldDirection.In => "in",
-            FieldDirection.Out => "out",
-            FieldDirection.Param => "param",
+            FieldDirection.Input => "in",
+            FieldDirection.Output => "out",
+            FieldDirection.Parameter => "param",
             _ => throw new ArgumentOutOfRangeException(nameof(direction), direction, null)
         };
     }

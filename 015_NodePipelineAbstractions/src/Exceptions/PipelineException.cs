@@ -20,7 +20,7 @@ public abstract class PipelineException : Exception
 /// </summary>
 public class PipelineValidationException : PipelineException
 {
-    public PipelineValidationException(string pipelineId, Dictionary<string, NodeValidationResult> nodeValidationResults, bool treatWarningsAsErrors) : base(pipelineId)
+    public PipelineValidationException(string pipelineId, Dictionary<string, NodeValidationResult> nodeValidationResults, bool treatWarningsAsErrors) : base(pipelineId, Constants.ValidationResults.PipelineValidation.PipelineValidationError)
         => RegistrationResult = new(pipelineId, false, nodeValidationResults, treatWarningsAsErrors);
 
     public PipelineRegistrationResult RegistrationResult { get; }

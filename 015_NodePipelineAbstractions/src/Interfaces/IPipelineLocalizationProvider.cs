@@ -7,6 +7,6 @@ namespace NodePipeline.Abstractions.Interfaces
         /// <summary>
         /// The args are passed for the message named by key in the given culture.
         /// </summary>
-        string GetMessage( string key, CultureInfo culture, params object[] args );
+        string GetLocalizedString( string key, CultureInfo culture, params object[] args );
     }
 }

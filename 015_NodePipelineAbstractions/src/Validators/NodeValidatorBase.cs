@@ -21,8 +21,8 @@ public abstract class NodeValidatorBase<T>(IPipelineLocalizationProvider localiz
     public abstract NodeValidationResult Validate
     (
         Dictionary<string,                  object>                        nodeFields,
-        IReadOnlyDictionary<string,         NodeFieldValidationResult>?    fieldResults,
-        Dictionary<string, NodeFieldValidationResult> portResults
+        IReadOnlyDictionary<string,         List<NodeFieldValidationResult>>    fieldResults,
+        Dictionary<string, List<NodeFieldValidationResult>> portResults
     );
 
     /// <summary>
@@ -34,7 +34,7 @@ public abstract class NodeValidatorBase<T>(IPipelineLocalizationProvider localiz
         (
             ValidationResult.Valid,
             null,
-            new Dictionary<string, NodeFieldValidationResult>().AsReadOnly(),
-            new Dictionary<string, NodeFieldValidationResult>().AsReadOnly()
+            new Dictionary<string, List<NodeFieldValidationResult>>().AsReadOnly(),
+            new Dictionary<string, List<NodeFieldValidationResult>>().AsReadOnly()
         );
 }

@@ -9,3 +9,10 @@ public interface INodeFieldValidator<T> : INodeFieldValidator
 {
     NodeFieldValidationResult Validate(INodeField<T> nodeField);
 }
+
+/// <summary>
+/// The untyped base lets validators of different T be held together.
+/// </summary>
+public interface INodeFieldValidator
+{
+}

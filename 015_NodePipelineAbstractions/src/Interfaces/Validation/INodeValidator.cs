@@ -10,7 +10,7 @@ namespace NodePipeline.Abstractions.Interfaces.Validation
         /// </summary>
         NodeValidationResult Validate(
             Dictionary<string, object> nodeFields,
-            IReadOnlyDictionary<string, NodeFieldValidationResult> fieldResults,
-            Dictionary<string, NodeFieldValidationResult> portResults );
+            IReadOnlyDictionary<string, List<NodeFieldValidationResult>> fieldResults,
+            Dictionary<string, List<NodeFieldValidationResult>> portResults );
     }
 }

@@ -1,4 +1,4 @@
-namespace NodePipeline.Abstractions.Interfaces.Validation;
+namespace NodePipeline.Abstractions.Models.Validation;
 
 /// <summary>
 /// Outcome of checking one field; ErrorMessage is null on success.

@@ -1,4 +1,4 @@
-namespace NodePipeline.Abstractions.Interfaces.Validation;
+namespace NodePipeline.Abstractions.Models.Validation;
 
 /// <summary>
 /// Outcome for a whole node, with per-parameter results and optional per-port results keyed by
@@ -8,6 +8,6 @@ public record NodeValidationResult
 (
     ValidationResult Result,
     string? ErrorMessage,
-    IReadOnlyDictionary<string, NodeFieldValidationResult> ParameterResults,
-    IReadOnlyDictionary<string, NodeFieldValidationResult>? PortResults
+    IReadOnlyDictionary<string, List<NodeFieldValidationResult>> ParameterResults,
+    IReadOnlyDictionary<string, List<NodeFieldValidationResult>> PortResults
 );

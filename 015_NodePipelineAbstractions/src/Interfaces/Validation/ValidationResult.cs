@@ -1,4 +1,4 @@
-namespace NodePipeline.Abstractions.Interfaces.Validation;
+namespace NodePipeline.Abstractions.Models.Validation;
 
 /// <summary>
 /// The members are ordered from least to most severe.
