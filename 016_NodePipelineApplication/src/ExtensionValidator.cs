@@ -23,8 +23,8 @@ namespace NodePipeline.Application
             return ExtensionRegex().IsMatch(nodeField.Value)
                 ? SuccessResult
                 : new NodeFieldValidationResult(
-                      ValidationResult.Error,
-                      Localizer.GetLocalizedString("Extension", Culture, nodeField.Value, ExtensionRegex().ToString()));
+                      ValidationResult.HasErrors,
+                      _localizer.GetLocalizedString("Extension", _culture, nodeField.Value, ExtensionRegex().ToString()));
 
         }
     }

@@ -5,7 +5,7 @@ using NodePipeline.Abstractions.Validators;
 
 namespace NodePipeline.Application
 {
-    public class FileImageSourceNodeValidator(IPipelineLocalizationProvider localizer) : NodeValidatorBase(localizer)
+    public class FileImageSourceNodeValidator(IPipelineLocalizationProvider localizer) : NodeValidatorBase<Nodes.FileImageSourceNode>(localizer)
     {
         public override NodeValidationResult Validate(Dictionary<string, object> nodeFields, IReadOnlyDictionary<string, List<NodeFieldValidationResult>> fieldResults, Dictionary<string, List<NodeFieldValidationResult>> portResults)
         {
@@ -19,8 +19,8 @@ namespace NodePipeline.Application
                 fullPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fullPath);
 
             // Only checks existence; the file is not decoded here, so a corrupt file still passes.
-            return File.Exists(fullPath) ? SuccessResult : new NodeValidationResult(ValidationResult.Error,
-                Localizer.GetLocalizedString("FileNotFound", Culture, fullPath), fieldResults, portResults);
+            return File.Exists(fullPath) ? SuccessResult : new NodeValidationResult(ValidationResult.HasErrors,
+                _localizer.GetLocalizedString("FileNotFound", _culture, fullPath), fieldResults, portResults);
         }
     }
 }

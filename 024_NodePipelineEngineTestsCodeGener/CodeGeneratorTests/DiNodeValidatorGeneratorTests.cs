@@ -46,11 +46,11 @@ public class DiNodeValidatorGeneratorTests
             }
             // Validators are added with TryAdd keyed by type, so several nodes sharing one
             // validator type yield a single registration.
-            var expected = $"_validator.NodeValidators.TryAdd(typeof({validator}),";
+            var expected = $"_validator.NodeValidators.TryAdd(typeof({validator.ValidatorType}),";
             Assert.Contains(expected, actualMethod);
 
             // Checked separately from the key because the resolve call may sit on a later line.
-            var expectedValidatorInit = $"_serviceProvider.GetRequiredService<{validator}>()";
+            var expectedValidatorInit = $"_serviceProvider.GetRequiredService<{validator.ValidatorType}>()";
             Assert.Contains(expectedValidatorInit, actualMethod);
         }
     }

@@ -1,5 +1,6 @@
 using NodePipeline.Abstractions.Interfaces.Nodes;
 using NodePipeline.Engine.Analyzers.CodeGeneration;
+using NodePipeline.Engine.CodeGeneration.Abstractions;
 using NodePipeline.Engine.CodeGeneration.Abstractions.Models;
 using NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures;
 using NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes;
@@ -19,7 +20,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
-                string nodeCase = $"case \"{nodeDescriptor.Name}\":";
+                string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
                 string caseBlock = TestHelper.ExtractSwitchCase(createNodeMethod, nodeCase);
                 Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
                 // Nodes without a parameterless constructor cannot be built here and must throw,
@@ -214,6 +215,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                                     "        {" + Environment.NewLine +
                                     "            Name = \"" + field.FieldName + "\"," + Environment.NewLine +
                                     $"            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, \"{field.FieldName}\", FieldDirection.{field.Direction.ToString()})," + Environment.NewLine +
+                                    $"            Direction = FieldDirection.{field.Direction}," + Environment.NewLine +
                                     "        };";
 
                 // This is the same initializer as above, plus the marker comment line before the
@@ -222,6 +224,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                                     "        {" + Environment.NewLine +
                                     "            Name = \"" + field.FieldName + "\"," + Environment.NewLine +
                                     $"            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, \"{field.FieldName}\", FieldDirection.{field.Direction.ToString()})," + Environment.NewLine +
+                                    $"            Direction = FieldDirection.{field.Direction}," + Environment.NewLine +
                                     "            // Description intentionally omitted for runtime" + Environment.NewLine +
                                     "        };";
 
@@ -246,7 +249,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
             // Verify each node type has a corresponding case with a return of GetParameterCodesFor__{Type}
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
-                string nodeCase = $"case \"{nodeDescriptor.Name}\":";
+                string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
                 string caseBlock = TestHelper.ExtractSwitchCase(mtd, nodeCase);
                 // Falls back to the full type name in the message when the node has no Name, so
                 // the failure stays readable.
@@ -265,7 +268,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
-                string nodeCase = $"case \"{nodeDescriptor.Name}\":";
+                string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
                 string caseBlock = TestHelper.ExtractSwitchCase(mtd, nodeCase);
                 Assert.False(string.IsNullOrEmpty(caseBlock), $"Case block for node {(string.IsNullOrEmpty(nodeDescriptor.Name) ? nodeDescriptor.TypeNameFull : nodeDescriptor.Name)} not found.");
 
@@ -369,7 +372,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
                 var description = nodeDescriptor.Name;
-                string nodeCase = $"case \"{description}\":";
+                string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
                 string caseBlock = TestHelper.ExtractSwitchCase(getNodePortsMethod, nodeCase);
                 Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
                 Assert.Contains($"return Get__{nodeDescriptor.TypeNameShortSanitized}__NodePorts(nodeId);", caseBlock);
@@ -403,10 +406,9 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
-                // Falls back to the full type name when Name is empty. The case label must then be
-                // the full type name for the block to be found.
+                // Falls back to the full type name in the message when Name is empty.
                 var description = String.IsNullOrEmpty(nodeDescriptor.Name) ? nodeDescriptor.TypeNameFull : nodeDescriptor.Name;
-                string nodeCase = $"case \"{description}\":";
+                string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
                 string caseBlock = TestHelper.ExtractSwitchCase(getNodePortsMethod, nodeCase);
                 Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
                 Assert.Contains($"return Get__{nodeDescriptor.TypeNameShortSanitized}__NodePorts(nodeId);", caseBlock);
@@ -591,7 +593,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
                 string description = nodeDescriptor.Name;
-                string nodeCase = $"case \"{description}\":";
+                string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
 
                 string caseBlock = TestHelper.ExtractSwitchCase(readParameterValueMethod, nodeCase);
                 Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
@@ -857,9 +859,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
             foreach (var nodeDescriptor in derivedModelFull.Nodes)
             {
-                // The label has no colon here, so it also matches labels written with a guard or
-                // with other spacing.
-                string nodeCase = $"case \"{nodeDescriptor.Name}\"";
+                string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
 
                 string caseBlock = TestHelper.ExtractSwitchCase(mtd, nodeCase);
                 Assert.False(string.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
@@ -956,9 +956,8 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 string caseLabel = $"case \"{param.FieldName}\":";
                 string caseBlock = TestHelper.ExtractSwitchCase(mtd, caseLabel);
 
-                // Fails for every parameter that declares a default value. The test passes only
-                // when ThreeParameterNode has none.
-                Assert.True(false);
+                // A parameter with a declared default is still parsed as its own value type.
+                Assert.Contains($"return ParseParameter<{param.ValueType}>(valueString);", caseBlock);
             }
         }
 
@@ -983,7 +982,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
-                string nodeCase = $"case {nodeDescriptor.TypeNameFull} t";
+                string nodeCase = $"case {nodeDescriptor.TypeNameFull}:";
                 var codePart = getNodeTypeMethod.Substring(getNodeTypeMethod.IndexOf(nodeCase, StringComparison.Ordinal))
                     .Split(':')[0];
 
@@ -991,7 +990,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
                 var description = nodeDescriptor.Name;
                 Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
-                Assert.Contains($"return \"{nodeDescriptor.TypeNameShort}\";", caseBlock);
+                Assert.Contains($"return {NodeGeneratorHelper.GetNodeName(nodeDescriptor, false)};", caseBlock);
             }
 
             Assert.Contains($"default:" + Environment.NewLine + "                throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId);", getNodeTypeMethod);
@@ -1096,12 +1095,10 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
             var relevantFields = descriptor.Fields.Where(f => f.Direction == FieldDirection.Input);
             foreach (var field in relevantFields)
             {
-                // This text has two spaces before createdNodes, unlike the patterns in the other
-                // tests. If it is not found, IndexOf gives -1, the start lands inside the method,
-                // and the call text is taken from an unrelated place. It also builds only the
-                // ConnectPortsStruct form.
-                var structText = $"ConnectPortsStruct(pipelineId, nodeId, \"{descriptor.TypeNameShort}\", node.{field.PropertyName}, nameof(node.{field.PropertyName}), inputs, \"{field.FieldName}\",  createdNodes";
-                var portCallStartText = structText;
+                // The call is looked up in its ConnectPortsStruct or its ConnectPortsClass form.
+                var structText = $"ConnectPortsStruct(pipelineId, nodeId, \"{descriptor.TypeNameShort}\", node.{field.PropertyName}, nameof(node.{field.PropertyName}), inputs, \"{field.FieldName}\", createdNodes";
+                var classText = $"ConnectPortsClass(pipelineId, nodeId, \"{descriptor.TypeNameShort}\", node.{field.PropertyName}, nameof(node.{field.PropertyName}), inputs, \"{field.FieldName}\", createdNodes";
+                var portCallStartText = mtd.Contains(structText) ? structText : classText;
                 int portCallStartIndex = mtd.IndexOf(portCallStartText, StringComparison.Ordinal) + portCallStartText.Length;
                 
                 // The call text runs to the next semicolon, which covers the named optional

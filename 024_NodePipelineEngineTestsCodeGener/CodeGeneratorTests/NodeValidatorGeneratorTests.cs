@@ -170,11 +170,12 @@ public class NodeValidatorGeneratorTests
         // Assert
         var variation1 = "var node = nodeFactory.CreateNode(pipelineId, nodeConfig);" + Environment.NewLine +
 "        nodeFactory.SetNodeParametersValues(pipelineId, node, nodeConfig.Id, parameters);" + Environment.NewLine +
-"        var nodeConnections = allNodes.SelectMany(q => q.Inputs)" + Environment.NewLine +
-"            .ToDictionary(q => q.Key, q => q.Value);" + Environment.NewLine +
+"        var nodeConnections = allNodes.SelectMany(q => q.Inputs" + Environment.NewLine +
+"                .Select(x => new KeyValuePair<string, InputSource>(GetNodeInputKey(q.Id, x.Key), x.Value))" + Environment.NewLine +
+"            ).ToDictionary(q => q.Key, q => q.Value);" + Environment.NewLine +
 "        var ports = GetAllPorts(pipelineId, nodeFactory, allNodes);";
 
-        // The generator may emit the SelectMany and ToDictionary chain on one line or on two. Node
+        // The generator may emit the SelectMany and ToDictionary chain on one line or on three. Node
         // creation and parameter setting must come before GetAllPorts in both forms.
         var variation2 = "var node = nodeFactory.CreateNode(pipelineId, nodeConfig);" + Environment.NewLine +
 "        nodeFactory.SetNodeParametersValues(pipelineId, node, nodeConfig.Id, parameters);" + Environment.NewLine +
@@ -248,7 +249,7 @@ public class NodeValidatorGeneratorTests
         // Arrange
         var nodeDescriptor = ThreeParameterNode.GetDescriptor();
         var methodName = $"Validate__{nodeDescriptor.TypeNameShortSanitized}__Node";
-        // In ThreeParameterNode only Parameter2 is declared required. Every other input field must
+        // In ThreeParameterNode only Parameter2 is declared required. Every other parameter must
         // produce no required-check call.
         HashSet<string> hasRequiredConstraint = ["Parameter2"];
 
@@ -258,11 +259,11 @@ public class NodeValidatorGeneratorTests
         var method = TestHelper.ExtractMethod(generated, methodName);
 
         // Assert
-        Assert.False(true);
+        Assert.False(string.IsNullOrEmpty(method), $"Method {methodName} not found in generated code.");
 
-        // Only input fields are checked. Output fields are produced by the node, so they never get
-        // a required check.
-        foreach (var property in nodeDescriptor.Fields.Where(q=>q.Direction == FieldDirection.Input))
+        // Only parameters are checked. Ports are checked by ValidateNodePorts, so they never get
+        // a required check here.
+        foreach (var property in nodeDescriptor.Fields.Where(q=>q.Direction == FieldDirection.Parameter))
         {
             // The call is matched without its result variable, because the numbering of the
             // variables depends on generation order.

@@ -1,6 +1,7 @@
 using NodePipeline.Abstractions.Attributes;
 using NodePipeline.Abstractions.Interfaces.Nodes;
 using NodePipeline.Abstractions.Models;
+using NodePipeline.Engine.NodeFields;
 
 namespace NodePipeline.Application.Nodes
 {

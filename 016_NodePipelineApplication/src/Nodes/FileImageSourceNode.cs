@@ -4,6 +4,7 @@ using NodePipeline.Abstractions.Attributes.Validation.Node;
 using NodePipeline.Abstractions.Attributes.Validation.NodeField;
 using NodePipeline.Abstractions.Interfaces.Nodes;
 using NodePipeline.Abstractions.Models;
+using NodePipeline.Engine.NodeFields;
 
 
 namespace NodePipeline.Application.Nodes
@@ -35,15 +36,15 @@ namespace NodePipeline.Application.Nodes
                 ImageLoaded.Value = false;
             }
         }
-        [NodeField(FieldDirection.Optional)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         [HasMinLength(1)]
         public NodeField<string> FileName { get; set; } = null!;
-        [NodeField(FieldDirection.Optional)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         [HasLengthBetween(1, 10)]
         public NodeField<string> Extension { get; set; } = null!;
-        [NodeField(FieldDirection.Optional)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         [HasMinLength(1)]
         public NodeField<string> Directory { get; set; } = null!;

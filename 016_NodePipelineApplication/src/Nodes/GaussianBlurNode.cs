@@ -2,6 +2,7 @@ using NodePipeline.Abstractions.Attributes;
 using NodePipeline.Abstractions.Attributes.Validation.NodeField;
 using NodePipeline.Abstractions.Interfaces.Nodes;
 using NodePipeline.Abstractions.Models;
+using NodePipeline.Engine.NodeFields;
 using NodePipeline.Application.ImageProcessing;
 
 namespace NodePipeline.Application.Nodes
@@ -25,8 +26,8 @@ namespace NodePipeline.Application.Nodes
 
         [NodeField(FieldDirection.Input)]
         public NodeField<ImageBuffer> Input { get; set; } = null!;
-        [NodeField(FieldDirection.Optional)]
-        [HasValueBetween(0, 300)]
+        [NodeField(FieldDirection.Parameter)]
+        [HasValueBetween<int>(0, 300)]
         public NodeField<int> Radius { get; set; } = null!;
         [NodeField(FieldDirection.Output)]
         public NodeField<ImageBuffer> Output { get; set; } = null!;

@@ -2,6 +2,7 @@ using System.ComponentModel.DataAnnotations;
 using NodePipeline.Abstractions.Attributes;
 using NodePipeline.Abstractions.Interfaces.Nodes;
 using NodePipeline.Abstractions.Models;
+using NodePipeline.Engine.NodeFields;
 
 namespace NodePipeline.Application.Nodes
 {
@@ -52,7 +53,7 @@ namespace NodePipeline.Application.Nodes
         [Required]
         public NodeField<bool> HasMask { get; set; } = null!;
 
-        [NodeField(FieldDirection.Optional)]
+        [NodeField(FieldDirection.Parameter)]
         public NodeField<MaskMode> Mode { get; set; } = null!;
         [NodeField(FieldDirection.Output)]
         public NodeField<ImageBuffer> OutputImage { get; set; } = null!;

@@ -4,6 +4,7 @@ using NodePipeline.Abstractions.Attributes.Validation.Node;
 using NodePipeline.Abstractions.Attributes.Validation.NodeField;
 using NodePipeline.Abstractions.Interfaces.Nodes;
 using NodePipeline.Abstractions.Models;
+using NodePipeline.Engine.NodeFields;
 
 namespace NodePipeline.Application.Nodes
 {

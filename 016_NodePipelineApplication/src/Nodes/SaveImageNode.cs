@@ -4,6 +4,7 @@ using NodePipeline.Abstractions.Attributes.Validation.Node;
 using NodePipeline.Abstractions.Attributes.Validation.NodeField;
 using NodePipeline.Abstractions.Interfaces.Nodes;
 using NodePipeline.Abstractions.Models;
+using NodePipeline.Engine.NodeFields;
 
 namespace NodePipeline.Application.Nodes
 {
@@ -25,15 +26,15 @@ namespace NodePipeline.Application.Nodes
         }
         [NodeField(FieldDirection.Input, "input")]
         public NodeField<ImageBuffer> Input { get; set; } = null!;
-        [NodeField(FieldDirection.Optional)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         public NodeField<string> FileName { get; set; } = null!;
-        [NodeField(FieldDirection.Optional)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
-        [HasDefaultValue(".jpg")]
+        [HasDefaultValue<string>(".jpg")]
         [HasValidator(typeof(ExtensionValidator))]
         public NodeField<string> Extension { get; set; } = null!;
-        [NodeField(FieldDirection.Optional)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         public NodeField<string> Directory { get; set; } = null!;
     }

@@ -45,7 +45,7 @@ public class PipelineRegistrator
             
         try
         {
-            var registrationResult = _registry.Register(_nodeFactory, _nodeValidator, pipelineId, pipeline, culture: _cultureInfo);
+            var registrationResult = _registry.Register(_nodeFactory, _nodeValidator, pipelineId, pipeline, cultureInfo: _cultureInfo);
                 
             PrintRegistrationResult(registrationResult, pipelineId);
 
@@ -99,11 +99,11 @@ public class PipelineRegistrator
                 // Only parameters with at least one warning result are kept, so a node with no
                 // warnings in its parameters gets no "Parameters:" header.
                 var paramWarnings = node.Value.ParameterResults
-                    .Where(q => q.Value.Any(x => x.Result == ValidationResult.Warning))
+                    .Where(q => q.Value.Any(x => x.Result == ValidationResult.HasWarnings))
                     .ToDictionary();
 
                 var portWarnings = node.Value.PortResults
-                    .Where(q => q.Value.Any(x => x.Result == ValidationResult.Warning))
+                    .Where(q => q.Value.Any(x => x.Result == ValidationResult.HasWarnings))
                     .ToDictionary();
                     
                 if (paramWarnings.Count > 0)
@@ -172,9 +172,10 @@ public class PipelineRegistrator
         {
             // A node is yellow only when its overall result is Warning. Any other non-valid result
             // prints it in red.
-            Console.ForegroundColor = node.Value.Result == ValidationResult.Warning ? ConsoleColor.DarkYellow : ConsoleColor.DarkRed;
+            Console.ForegroundColor = node.Value.Result == ValidationResult.HasWarnings ? ConsoleColor.DarkYellow : ConsoleColor.DarkRed;
             
-            Console.WriteLine($"\t[{node.Key}]");
+            // The node's own message, such as its node validator's error, follows its id.
+            Console.WriteLine($"\t[{node.Key}] {node.Value.ErrorMessage}");
             
             Console.ForegroundColor = previousForegroundColor;
             

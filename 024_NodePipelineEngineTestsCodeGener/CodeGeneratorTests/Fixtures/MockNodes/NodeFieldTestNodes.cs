@@ -125,7 +125,7 @@ public class SimpleNamedNode : INode
 public class ThreeParameterNode : INode
 {
 	[NodeField(FieldDirection.Parameter)]
-	[HasValueBetween(2, 8)]
+	[HasValueBetween<int>(2, 8)]
 	public NodeField<int?> Parameter1 { get; set; } = null!;
 
 	[NodeField(FieldDirection.Parameter)]
@@ -160,11 +160,11 @@ public class ThreeParameterNode : INode
 public class ThreeParameterNode2 : INode
 {
 	[NodeField(FieldDirection.Parameter)]
-	[HasMinValue(2)]
+	[HasMinValue<int>(2)]
 	public NodeField<int?> Parameter1 { get; set; } = null!;
 
 	[NodeField(FieldDirection.Parameter)]
-	[HasMaxValue(48)]
+	[HasMaxValue<int>(48)]
 	public NodeField<int> Parameter2 { get; set; } = null!;
 
 	[NodeField(FieldDirection.Parameter, "ap3")]

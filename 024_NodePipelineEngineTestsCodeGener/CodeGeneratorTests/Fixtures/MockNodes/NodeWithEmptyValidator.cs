@@ -19,11 +19,11 @@ public class NodeWithEmptyValidator : INode
         // node's own descriptor.
         return new NodeDescriptor(
             name: nameof(NotImplementedINode),
-            isGenericTypeNode: false,
-            fullTypeName: typeof(NotImplementedINode).FullName!,
-            assemblyQualifiedName: typeof(NotImplementedINode).FullName!,
+            isNameDefinedInAttribute: false,
+            typeNameShort: typeof(NotImplementedINode).FullName!,
+            typeNameFull: typeof(NotImplementedINode).FullName!,
             fields: Array.Empty<NodeFieldDescriptor>(),
-            isINode: true,
-            validatorDescriptors: [new ValidatorDescriptor(typeof(EmptyValidator).FullName!, true)]);
+            hasParameterlessConstructor: true,
+            customValidators: [new ValidatorDescriptor(typeof(EmptyValidator).FullName!, true)]);
     }
 }

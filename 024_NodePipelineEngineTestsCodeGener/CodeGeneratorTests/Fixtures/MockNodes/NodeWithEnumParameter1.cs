@@ -10,18 +10,18 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes;
 public class NodeWithEnumParameter1 : INode
 {
     [NodeField(FieldDirection.Input)]
-    public NodeField<Enum1?>? Parameter1 { get; set; } = default;
+    public NodeField<FirstTestEnum?>? Parameter1 { get; set; } = default;
 
     [NodeField(FieldDirection.Input)]
     [Required]
-    public NodeField<Enum1>? Parameter2 { get; set; } = default;
+    public NodeField<FirstTestEnum>? Parameter2 { get; set; } = default;
 
     /// <summary>
-    /// The code argument becomes the descriptor's propertyName, here "p3", while the field name
+    /// The name argument becomes the descriptor's fieldName, here "p3", while the property name
     /// stays "Parameter3".
     /// </summary>
-    [NodeField(FieldDirection.Input, code: "p3")]
-    public NodeField<Enum2>? Parameter3 { get; set; } = default;
+    [NodeField(FieldDirection.Input, name: "p3")]
+    public NodeField<SecondTestEnum>? Parameter3 { get; set; } = default;
 
     public void Execute()
     {
@@ -35,42 +35,42 @@ public class NodeWithEnumParameter1 : INode
         // metadata.
         return new NodeDescriptor(
             name: "NodeWithEnumParameter1",
-            isGenericTypeNode: false,
-            fullTypeName: typeof(NodeWithEnumParameter1).FullName!,
-            assemblyQualifiedName: typeof(NodeWithEnumParameter1).AssemblyQualifiedName!,
+            isNameDefinedInAttribute: false,
+            typeNameShort: typeof(NodeWithEnumParameter1).FullName!,
+            typeNameFull: typeof(NodeWithEnumParameter1).AssemblyQualifiedName!,
             fields:
             [
                 new NodeFieldDescriptor(
-                    name: "Parameter1",
                     propertyName: "Parameter1",
-                    fullTypeName: typeof(Enum1).FullName!,
-                    isOptional: true,
-                    isCollection: false,
-                    isInput: true,
+                    fieldName: "Parameter1",
+                    valueType: typeof(FirstTestEnum).FullName!,
+                    isNullableValueType: true,
+                    isValueReferenceType: false,
+                    isValueEnum: true,
                     direction: FieldDirection.Input,
                     metaData: null),
 
                 new NodeFieldDescriptor(
-                    name: "Parameter2",
                     propertyName: "Parameter2",
-                    fullTypeName: typeof(Enum1).FullName!,
-                    isOptional: false,
-                    isCollection: false,
-                    isInput: true,
+                    fieldName: "Parameter2",
+                    valueType: typeof(FirstTestEnum).FullName!,
+                    isNullableValueType: false,
+                    isValueReferenceType: false,
+                    isValueEnum: true,
                     direction: FieldDirection.Input,
                     metaData: new NodeFieldDescriptor.NodeFieldMetaData(
-                        hasRequired: true)),
+                        isRequired: true)),
 
                 new NodeFieldDescriptor(
-                    name: "Parameter3",
-                    propertyName: "p3",
-                    fullTypeName: typeof(Enum2).FullName!,
-                    isOptional: false,
-                    isCollection: false,
-                    isInput: true,
+                    propertyName: "Parameter3",
+                    fieldName: "p3",
+                    valueType: typeof(SecondTestEnum).FullName!,
+                    isNullableValueType: false,
+                    isValueReferenceType: false,
+                    isValueEnum: true,
                     direction: FieldDirection.Input,
                     metaData: null),
             ],
-            isINode: true);
+            hasParameterlessConstructor: true);
     }
 }

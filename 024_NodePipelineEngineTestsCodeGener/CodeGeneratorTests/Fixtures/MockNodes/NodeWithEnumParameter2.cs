@@ -14,9 +14,9 @@ public class NodeWithEnumParameter2 : INode
 
     [NodeField(FieldDirection.Input)]
     [Required]
-    public NodeField<Enum3>? Parameter2 { get; set; } = default;
+    public NodeField<ThirdTestEnum>? Parameter2 { get; set; } = default;
 
-    [NodeField(FieldDirection.Input, code: "p3abc")]
+    [NodeField(FieldDirection.Input, name: "p3abc")]
     public NodeField<string?>? Parameter3 { get; set; } = default;
 
     public void Execute()
@@ -30,42 +30,42 @@ public class NodeWithEnumParameter2 : INode
         // type even though it lists this class's fields.
         return new NodeDescriptor(
             name: "NodeWithEnumParameter1",
-            isGenericTypeNode: false,
-            fullTypeName: typeof(NodeWithEnumParameter1).FullName!,
-            assemblyQualifiedName: typeof(NodeWithEnumParameter1).AssemblyQualifiedName!,
+            isNameDefinedInAttribute: false,
+            typeNameShort: typeof(NodeWithEnumParameter1).FullName!,
+            typeNameFull: typeof(NodeWithEnumParameter1).AssemblyQualifiedName!,
             fields:
             [
                 new NodeFieldDescriptor(
-                    name: "Parameter1",
                     propertyName: "Parameter1",
-                    fullTypeName: typeof(int).FullName!,
-                    isOptional: true,
-                    isCollection: false,
-                    isInput: false,
+                    fieldName: "Parameter1",
+                    valueType: typeof(int).FullName!,
+                    isNullableValueType: true,
+                    isValueReferenceType: false,
+                    isValueEnum: false,
                     direction: FieldDirection.Input,
                     metaData: null),
 
                 new NodeFieldDescriptor(
-                    name: "Parameter2",
                     propertyName: "Parameter2",
-                    fullTypeName: typeof(Enum3).FullName!,
-                    isOptional: false,
-                    isCollection: false,
-                    isInput: true,
+                    fieldName: "Parameter2",
+                    valueType: typeof(ThirdTestEnum).FullName!,
+                    isNullableValueType: false,
+                    isValueReferenceType: false,
+                    isValueEnum: true,
                     direction: FieldDirection.Input,
                     metaData: new NodeFieldDescriptor.NodeFieldMetaData(
-                        hasRequired: true)),
+                        isRequired: true)),
 
                 new NodeFieldDescriptor(
-                    name: "Parameter3",
-                    propertyName: "p3abc",
-                    fullTypeName: typeof(string).FullName!,
-                    isOptional: false,
-                    isCollection: true,
-                    isInput: false,
+                    propertyName: "Parameter3",
+                    fieldName: "p3abc",
+                    valueType: typeof(string).FullName!,
+                    isNullableValueType: false,
+                    isValueReferenceType: true,
+                    isValueEnum: false,
                     direction: FieldDirection.Input,
                     metaData: null),
             ],
-            isINode: true);
+            hasParameterlessConstructor: true);
     }
 }

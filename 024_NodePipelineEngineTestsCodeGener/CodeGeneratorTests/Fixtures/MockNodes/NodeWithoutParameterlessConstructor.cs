@@ -19,14 +19,14 @@ public class NodeWithoutParameterlessConstructor : INode
 
     internal static NodeDescriptor GetDescriptor()
     {
-        // The type names point at SimpleNamedNode, and isINode is false even though the class
-        // implements INode.
+        // The type names point at SimpleNamedNode, and hasParameterlessConstructor is false, as
+        // the class has only a constructor with a parameter.
         return new NodeDescriptor(
             name: "NodeWithoutParameterlessConstructor",
-            isGenericTypeNode: false,
-            fullTypeName: typeof(SimpleNamedNode).FullName!,
-            assemblyQualifiedName: typeof(SimpleNamedNode).FullName!,
+            isNameDefinedInAttribute: false,
+            typeNameShort: typeof(SimpleNamedNode).FullName!,
+            typeNameFull: typeof(SimpleNamedNode).FullName!,
             fields: Array.Empty<NodeFieldDescriptor>(),
-            isINode: false);
+            hasParameterlessConstructor: false);
     }
 }

@@ -3,8 +3,8 @@ using NodePipeline.Engine.CodeGeneration.Abstractions.Models;
 namespace NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes;
 
 /// <summary>
-/// Does not implement INode, yet its descriptor sets isINode to true; the assembly-qualified name
-/// is filled with the plain full name.
+/// Does not implement INode, yet it has a descriptor; typeNameFull is filled with the plain full
+/// name.
 /// </summary>
 public class NotImplementedINode
 {
@@ -12,10 +12,10 @@ public class NotImplementedINode
     {
         return new NodeDescriptor(
             name: nameof(NotImplementedINode),
-            isGenericTypeNode: false,
-            fullTypeName: typeof(NotImplementedINode).FullName!,
-            assemblyQualifiedName: typeof(NotImplementedINode).FullName!,
+            isNameDefinedInAttribute: false,
+            typeNameShort: typeof(NotImplementedINode).FullName!,
+            typeNameFull: typeof(NotImplementedINode).FullName!,
             fields: Array.Empty<NodeFieldDescriptor>(),
-            isINode: true);
+            hasParameterlessConstructor: true);
     }
 }

@@ -9,7 +9,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes;
 public class OneEnumParameterNode : INode
 {
     [NodeField(FieldDirection.Input)]
-    public NodeField<Enum4>? Parameter { get; set; } = default;
+    public NodeField<FourthTestEnum>? Parameter { get; set; } = default;
 
     public void Execute()
     {
@@ -22,21 +22,21 @@ public class OneEnumParameterNode : INode
         // the generator.
         return new NodeDescriptor(
             name: "OneEnumParameterNode",
-            isGenericTypeNode: false,
-            fullTypeName: typeof(OneEnumParameterNode).FullName!,
-            assemblyQualifiedName: typeof(OneEnumParameterNode).AssemblyQualifiedName!,
+            isNameDefinedInAttribute: false,
+            typeNameShort: typeof(OneEnumParameterNode).FullName!,
+            typeNameFull: typeof(OneEnumParameterNode).AssemblyQualifiedName!,
             fields:
             [
                 new NodeFieldDescriptor(
-                    name: "Parameter",
                     propertyName: "Parameter",
-                    fullTypeName: typeof(Enum4).FullName!,
-                    isOptional: false,
-                    isCollection: false,
-                    isInput: true,
+                    fieldName: "Parameter",
+                    valueType: typeof(FourthTestEnum).FullName!,
+                    isNullableValueType: false,
+                    isValueReferenceType: false,
+                    isValueEnum: true,
                     direction: FieldDirection.Input,
                     metaData: null),    
             ],
-            isINode: true);
+            hasParameterlessConstructor: true);
     }
 }

@@ -543,9 +543,9 @@ internal static class NodeFactoryGenerator
             foreach (var f in n.Fields.Where(f => f.Direction == FieldDirection.Input))
             {
                 var connectMethod = f.IsValueReferenceType ? "ConnectPortsClass" : "ConnectPortsStruct";
-                // Every input is emitted with isRequired: true, so an input without an entry in
-                // inputs always throws InputPortHasNoRequiredConnectionException.
-                sb.AppendLine($"        {connectMethod}(pipelineId, nodeId, \"{n.TypeNameShort}\", node.{f.PropertyName}, nameof(node.{f.PropertyName}), inputs, \"{f.FieldName}\", createdNodes, disallowNullableOutput: {BoolToString(f.Metadata?.DisallowNullableOutput ?? false)}, isRequired: true);");
+                // A required input without an entry in inputs throws
+                // InputPortHasNoRequiredConnectionException; an optional one stays unconnected.
+                sb.AppendLine($"        {connectMethod}(pipelineId, nodeId, \"{n.TypeNameShort}\", node.{f.PropertyName}, nameof(node.{f.PropertyName}), inputs, \"{f.FieldName}\", createdNodes, disallowNullableOutput: {BoolToString(f.Metadata?.DisallowNullableOutput ?? false)}, isRequired: {BoolToString(f.Metadata?.IsRequired ?? false)});");
             }
             sb.AppendLine("    }");
             sb.AppendLine();
@@ -587,7 +587,7 @@ internal static class NodeFactoryGenerator
     private static string BuildGetParameterDefaultValueMethod(NodeModelBuilder.NodesModel model)
     {
         var sb = new StringBuilder();
-        sb.AppendLine("    public object GetParameterDefaultValue(string nodeType, string parameterName)");
+        sb.AppendLine("    public object? GetParameterDefaultValue(string nodeType, string parameterName)");
         sb.AppendLine("    {");
         sb.AppendLine("        switch (nodeType)");
         sb.AppendLine("        {");
@@ -781,10 +781,10 @@ internal static class NodeFactoryGenerator
         sb.AppendLine("    {");
         sb.AppendLine("        var portConnectionInfo = TryConnectPorts(pipelineId, nodeId, nodeType, nodeInput, nodeInputName, inputs, inputKey, createdNodes, isRequired);");
         sb.AppendLine("        if (portConnectionInfo is null || portConnectionInfo.Connected) return;");
-        // For T : struct, IsValueType is always true, so this branch catches every nullable output
-        // for struct inputs. It routes them through ConnectRuntimeFromNullableStruct before the
-        // later branches are checked.
-        sb.AppendLine("        if (typeof(T).IsValueType && portConnectionInfo.OutputFieldObj is INodeField<T?> outputField)");
+        // For T : struct, IsValueType is always true, so this branch takes every nullable output
+        // for struct inputs through ConnectRuntimeFromNullableStruct, unless the input disallows
+        // nullable outputs; that case goes on to the branch below that rejects it.
+        sb.AppendLine("        if (typeof(T).IsValueType && !disallowNullableOutput && portConnectionInfo.OutputFieldObj is INodeField<T?> outputField)");
         sb.AppendLine("        {");
         sb.AppendLine("            PortConnector.ConnectRuntimeFromNullableStruct(outputField, nodeInput!,");
         sb.AppendLine("                nodeId, inputKey, portConnectionInfo.FromNodeId, portConnectionInfo.FromPortName);");
@@ -814,6 +814,22 @@ internal static class NodeFactoryGenerator
         sb.AppendLine("        }");
         // This is reached only when the output field's type is unrelated to T, as neither T nor T?
         // matched.
+        sb.AppendLine("        throw new PortsTypeMismatchException(pipelineId, inputKey, nodeType, nodeId,");
+        sb.AppendLine("            portConnectionInfo.FromPortName, portConnectionInfo.FromNodeType, portConnectionInfo.FromNodeId);");
+        sb.AppendLine("    }");
+        // A nullable value-type input, e.g. NodeField<int?>, binds to this overload with T = int,
+        // since T = int? would break the struct constraint of the method above.
+        sb.AppendLine("    private void ConnectPortsStruct<T>(string pipelineId, string nodeId,string nodeType, INodeField<T?>? nodeInput, string nodeInputName, Dictionary<string, InputSource> inputs,");
+        sb.AppendLine("        string inputKey, IReadOnlyDictionary<string, INode> createdNodes, bool disallowNullableOutput = false, bool isRequired = false)");
+        sb.AppendLine("        where T : struct");
+        sb.AppendLine("    {");
+        sb.AppendLine("        var portConnectionInfo = TryConnectPorts(pipelineId, nodeId, nodeType, nodeInput, nodeInputName, inputs, inputKey, createdNodes, isRequired);");
+        sb.AppendLine("        if (portConnectionInfo is null || portConnectionInfo.Connected) return;");
+        sb.AppendLine("        if (portConnectionInfo.OutputFieldObj is INodeField<T> outStrictToN && nodeInput != null)");
+        sb.AppendLine("        {");
+        sb.AppendLine("            PortConnector.ConnectRuntimeToNullableStruct(outStrictToN, nodeInput);");
+        sb.AppendLine("            return;");
+        sb.AppendLine("        }");
         sb.AppendLine("        throw new PortsTypeMismatchException(pipelineId, inputKey, nodeType, nodeId,");
         sb.AppendLine("            portConnectionInfo.FromPortName, portConnectionInfo.FromNodeType, portConnectionInfo.FromNodeId);");
         sb.AppendLine("    }");

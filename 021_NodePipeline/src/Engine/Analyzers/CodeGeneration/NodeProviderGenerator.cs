@@ -10,7 +10,8 @@ namespace NodePipeline.Engine.Analyzers.CodeGeneration;
 
 /// <summary>
 /// Roslyn incremental source generator that discovers pipeline nodes and generates
-/// <c>GeneratedNodeFactory</c> and <c>GeneratedNodeValidator</c>.
+/// <c>GeneratedNodeFactory</c> and <c>GeneratedNodeValidator</c>, plus <c>DiNodeFactory</c> and
+/// <c>DiNodeValidator</c> when the compilation references Microsoft.Extensions.DependencyInjection.
 /// </summary>
 [Generator]
 public class NodeProviderGenerator : IIncrementalGenerator
@@ -19,19 +20,27 @@ public class NodeProviderGenerator : IIncrementalGenerator
     public void Initialize(IncrementalGeneratorInitializationContext context)
     {
         var provider = context.GetNodeSymbols();
+        // The DI wrappers call GetRequiredService, which this type declares.
+        var usesDi = context.CompilationProvider.Select(static (c, _) =>
+            c.GetTypeByMetadataName("Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions") != null);
 
-        context.RegisterSourceOutput(provider, (spc, symbols) =>
+        context.RegisterSourceOutput(provider.Combine(usesDi), (spc, input) =>
         {
-            // Node symbols can come back null, so they are filtered out first. Both generated
-            // files are built from the same model, so the factory and the validator always cover
-            // the same node set.
-            var model = Build([..symbols.Where(s => s != null)!]);
+            var (symbols, withDi) = input;
+            // Node symbols can come back null, so they are filtered out first, and a partial class
+            // comes once per declaration, so it is kept once. Both generated files are built from
+            // the same model, so the factory and the validator always cover the same node set.
+            var model = Build([..symbols.Where(s => s != null).Distinct<INamedTypeSymbol>(SymbolEqualityComparer.Default)!]);
 
             var factorySource = NodeFactoryGenerator.Generate(model);
             spc.AddSource($"GeneratedNodeFactory.g.cs", factorySource);
 
             var validatorSource = NodeValidatorGenerator.Generate(model);
             spc.AddSource($"GeneratedNodeValidator.g.cs", validatorSource);
+
+            if (!withDi) return;
+            spc.AddSource("DiNodeFactory.g.cs", DependencyInjection.CodeGeneration.NodeFactoryGenerator.Generate(model));
+            spc.AddSource("DiNodeValidator.g.cs", DependencyInjection.CodeGeneration.NodeValidatorGenerator.Generate(model));
         });
     }
 }
@@ -155,7 +164,7 @@ internal static class NodeValidatorGenerator
             var parameterValidatorsText = CreateParameterValidatorsMethods(n, "        ",
                 out int parameterValidatorsCount);
             var nodeParameters =
-                n.Fields.Where(f => f.Direction == FieldDirection.Input).ToList();
+                n.Fields.Where(f => f.Direction == FieldDirection.Parameter).ToList();
 
             sb.AppendLine(
                 $"    private NodeValidationResult {GetSpecificValidateNodeMethodName(n)}(string pipelineId, INodeFactory nodeFactory, {n.TypeNameFull} node, string nodeId, IReadOnlyDictionary<string, InputSource> nodePortConnections, IReadOnlyDictionary<NodePortKey, NodePortInfo> ports, CultureInfo cultureInfo)");
@@ -171,7 +180,7 @@ internal static class NodeValidatorGenerator
 
             // Append is used without a newline so that the same statement ends either in a
             // collection initializer or in "();". The initializer pre-creates an empty list for
-            // every input parameter, because the validator blocks index fieldResults by field name
+            // every parameter, because the validator blocks index fieldResults by field name
             // and expect the key to exist.
             sb.Append(
                 "        var fieldResults = new Dictionary<string, List<NodeFieldValidationResult>>");
@@ -241,8 +250,9 @@ internal static class NodeValidatorGenerator
             }
             else
             {
-                sb.AppendLine(
-                    $"            : GetNodeValidator(typeof({validatorModel.ValidatorType})).Validate(");
+                sb.AppendLine(validatorModel.CanBeInitialized
+                    ? $"            : new {validatorModel.ValidatorType}().Validate("
+                    : $"            : GetNodeValidator(typeof({validatorModel.ValidatorType})).Validate(");
                 sb.AppendLine("                new Dictionary<string, object>");
                 sb.AppendLine("                {");
                 foreach (var parameter in nodeParameters)
@@ -271,7 +281,7 @@ internal static class NodeValidatorGenerator
 
         // ReSharper disable once ConvertToVariableUsingMemberInitializer
         var nodeParameters =
-            n.Fields.Where(f => f.Direction == FieldDirection.Input).ToList();
+            n.Fields.Where(f => f.Direction == FieldDirection.Parameter).ToList();
 
         foreach (var parameter in nodeParameters)
         {
@@ -306,7 +316,7 @@ internal static class NodeValidatorGenerator
                 // Validators that can be initialized are created inline. All others are looked up
                 // at run time in NodeFieldValidators by type.
                 var validatorCallText = customValidator.CanBeInitialized
-                    ? $"{customValidator.ValidatorType}()"
+                    ? $"new {customValidator.ValidatorType}()"
                     : $"GetNodeFieldValidator<{parameter.ValueType}>(typeof({customValidator.ValidatorType}))";
                 sb.AppendLine(GetValidatorString(parameter, validatorCallText, ref currentValidatorNumber, tab));
             }
@@ -441,10 +451,10 @@ internal static class NodeValidatorGenerator
         sb.AppendLine(
             "                (type, g) => new { Type = type, NodeIds = g.Select(q => q.Id) })");
         sb.AppendLine("            .ToDictionary(q => q.Type, q => q.NodeIds);");
-        // ??= computes the port map once per validator instance. Later calls reuse it, even if
-        // they pass a different pipelineId or node list.
+        // The port map is computed anew on every call, since one validator instance may validate
+        // several pipelines.
         sb.AppendLine(
-            "        _allPorts ??= nodeFactory.GetAllPorts(pipelineId, nodeTypes, nodeList);");
+            "        _allPorts = nodeFactory.GetAllPorts(pipelineId, nodeTypes, nodeList);");
         sb.AppendLine("        return _allPorts.AsReadOnly();");
 
         sb.AppendLine("    }");

@@ -29,7 +29,7 @@ public static class NodeGeneratorHelper
         ? $@"""{node.Name}"""
         : $@"NodeNamePrefixSettings.TrimNodeName(""{node.Name}""){(addSemicolon ? ";" : string.Empty)}";
 
-    public static IncrementalValueProvider<ImmutableArray<INamedTypeSymbol>> GetNodeSymbols(IncrementalGeneratorInitializationContext context)
+    public static IncrementalValueProvider<ImmutableArray<INamedTypeSymbol>> GetNodeSymbols(this IncrementalGeneratorInitializationContext context)
     {
         var nodes = context.SyntaxProvider
             .CreateSyntaxProvider(

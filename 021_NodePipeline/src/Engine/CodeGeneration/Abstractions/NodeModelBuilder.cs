@@ -48,10 +48,10 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                                 : null;
 
                             // Anything that does not parse as a FieldDirection name or number
-                            // falls back to Auto.
+                            // falls back to Input.
                             var direction = Enum.TryParse<FieldDirection>(
                                 fieldName, out var parsedDir)
-                                ? parsedDir : FieldDirection.Auto;
+                                ? parsedDir : FieldDirection.Input;
 
                             var t = namedType.TypeArguments[0];
                             // Strips a trailing "?" so a nullable type is stored by its underlying
@@ -120,10 +120,10 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                             }
 
                             var isRequired = propAttrs.Any(a => a.AttributeClass?.Name == "RequiredAttribute");
-                            // The disallow flag only applies to output ports; on input or Auto
-                            // ports it is ignored.
+                            // The disallow flag only applies to input ports; on output or
+                            // parameter fields it is ignored.
                             var disallowNullable = 
-                                direction == FieldDirection.Output 
+                                direction == FieldDirection.Input 
                              && propAttrs.Any(a => a.AttributeClass?.Name == "DisallowNullableOutputAttribute");
 
                             decimal? minValue = null;
@@ -261,7 +261,7 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
 
 #pragma warning disable RS1035
                 var nodeTypeNameFull = node.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat);
-                var assemblyName = node.ContainingAssembly.Identity.GetDisplayName(fullNameWithOptionalPublicKey: false);
+                var assemblyName = node.ContainingAssembly.Identity.GetDisplayName(fullKey: false);
                 // Removes a leading assembly name, then "global::", e.g.
                 // "global::Acme.Nodes.MyNode" becomes "Acme.Nodes.MyNode"; with
                 // FullyQualifiedFormat the assembly prefix check runs first while the string still

@@ -22,7 +22,7 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions.Models
                string                      typeNameFull,
                IReadOnlyList<NodeFieldDescriptor> fields,
                bool                        hasParameterlessConstructor,
-               ICollection<ValidatorDescriptor> customValidators)
+               ICollection<ValidatorDescriptor>? customValidators = null)
         {
             // Null strings and field lists are rejected; a null validator collection is treated as
             // empty.
