@@ -30,7 +30,12 @@ public class NodeProviderGenerator : IIncrementalGenerator
             // Node symbols can come back null, so they are filtered out first, and a partial class
             // comes once per declaration, so it is kept once. Both generated files are built from
             // the same model, so the factory and the validator always cover the same node set.
-            var model = Build([..symbols.Where(s => s != null).Distinct<INamedTypeSymbol>(SymbolEqualityComparer.Default)!]);
+            var diagnostics = new List<Diagnostic>();
+            var model = Build([..symbols.Where(s => s != null).Distinct<INamedTypeSymbol>(SymbolEqualityComparer.Default)!], diagnostics);
+            diagnostics.ForEach(spc.ReportDiagnostic);
+            // As in 022, an error in a node declaration stops generation; warnings do not.
+            if (diagnostics.Any(q => q.Severity > DiagnosticSeverity.Warning))
+                return;
 
             var factorySource = NodeFactoryGenerator.Generate(model);
             spc.AddSource($"GeneratedNodeFactory.g.cs", factorySource);

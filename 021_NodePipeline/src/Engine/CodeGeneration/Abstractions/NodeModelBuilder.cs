@@ -18,7 +18,8 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
         /// Builds the complete nodes model for source generator
         /// </summary>
         /// <param name="nodes">The types of found nodes to build model</param>
-        public static NodesModel Build(ImmutableArray<INamedTypeSymbol> nodes)
+        /// <param name="diagnostics">Receives the errors found in node declarations, when given</param>
+        public static NodesModel Build(ImmutableArray<INamedTypeSymbol> nodes, List<Diagnostic>? diagnostics = null)
         {
             var nodesModel = new List<NodeDescriptor>();
 
@@ -100,7 +101,15 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                                 a.AttributeClass?.Name == "DefaultValueAttribute");
                             if (defaultValueAttr != null && defaultValueAttr.ConstructorArguments.Length > 0)
                             {
-                                defaultValue = defaultValueAttr.ConstructorArguments[0].Value;
+                                // HasDefaultValue<T> carries its type in the attribute's type
+                                // argument; a value that does not fit the field gives NP0001 and
+                                // no default.
+                                var value = defaultValueAttr.ConstructorArguments[0].Value;
+                                var diagnostic = ValidateDefaultValueCompatibility(t, value, defaultValueAttr.AttributeClass?.TypeArguments.FirstOrDefault(), prop);
+                                if (diagnostic != null)
+                                    diagnostics?.Add(diagnostic);
+                                else
+                                    defaultValue = value;
                             }
 
                             var canBeDefaultValueInitialized = false;
@@ -321,6 +330,79 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
             }
 
             return TrimSuffix(typeNameShort, "Node");
+        }
+
+        private static Diagnostic? ValidateDefaultValueCompatibility(ITypeSymbol fieldType, object? value, ITypeSymbol? attributeType, IPropertySymbol prop)
+        {
+            // A null default is always accepted, whatever the field type.
+            if (value is null)
+                return null;
+            // A nullable value-type field takes a default of its underlying type.
+            if (fieldType is INamedTypeSymbol { OriginalDefinition.SpecialType: SpecialType.System_Nullable_T } nullable)
+                fieldType = nullable.TypeArguments[0];
+
+            if (attributeType is INamedTypeSymbol typeSymbol)
+            {
+                if (!SymbolEqualityComparer.Default.Equals(fieldType, typeSymbol))
+                    return ReportDiagnostic(prop, $"Default value type '{typeSymbol.Name}' does not match field type '{fieldType.Name}'.");
+                return null;
+            }
+
+            switch (value)
+            {
+                // An int default is accepted for any of the eight integer field types and for enums,
+                // whose values arrive as int. Its value is not checked against the target type's
+                // range here.
+                case int:
+                    if (IsIntegerType(fieldType) || fieldType.TypeKind == TypeKind.Enum)
+                        return null;
+                    return ReportDiagnostic(prop, $"Integer default value is not compatible with field type '{fieldType.Name}'.");
+                case decimal:
+                    if (IsDecimalCompatible(fieldType))
+                        return null;
+                    return ReportDiagnostic(prop, $"Decimal default value is not compatible with field type '{fieldType.Name}'.");
+                case string:
+                    if (fieldType.SpecialType is SpecialType.System_String)
+                        return null;
+                    return ReportDiagnostic(prop, $"String default value is not compatible with field type '{fieldType.Name}'.");
+            }
+
+            // This is the fallback for values other than int, decimal and string. It compares the
+            // metadata name of the field type, such as System.Boolean, with the runtime full name of
+            // the value's type.
+            var valueType = value.GetType().FullName;
+            if (valueType is null || !string.Equals(fieldType.ContainingNamespace?.ToDisplayString() + "." + fieldType.MetadataName, valueType))
+                return ReportDiagnostic(prop, $"Default value type '{valueType}' does not match field type '{fieldType.Name}'.");
+
+            return null;
+        }
+
+        private static bool IsIntegerType(ITypeSymbol type)
+        {
+            return type.SpecialType is SpecialType.System_Byte or SpecialType.System_SByte or
+                SpecialType.System_Int16 or SpecialType.System_UInt16 or
+                SpecialType.System_Int32 or SpecialType.System_UInt32 or
+                SpecialType.System_Int64 or SpecialType.System_UInt64;
+        }
+
+        private static bool IsDecimalCompatible(ITypeSymbol type)
+        {
+            return type.SpecialType is SpecialType.System_Decimal or SpecialType.System_Single or SpecialType.System_Double;
+        }
+
+        private static Diagnostic ReportDiagnostic(IPropertySymbol prop, string message)
+        {
+            var descriptor = new DiagnosticDescriptor(
+                "NP0001",
+                "Invalid default value",
+                message,
+                "NodePipeline",
+                DiagnosticSeverity.Error,
+                isEnabledByDefault: true);
+
+            // Properties without a source location, such as those from metadata, are reported with
+            // Location.None.
+            return Diagnostic.Create(descriptor, prop.Locations.FirstOrDefault() ?? Location.None);
         }
 
         private static string TrimSuffix(string name, string suffix)
