@@ -119,12 +119,15 @@ public class PipelineRegistryTests : IDisposable
         var outOfRange = Pipeline("p", Node("blur", "GaussianBlur", new() { ["Radius"] = "301" }));
         var typeMismatch = Pipeline("p", Source("image", "input"), Node("blur", "GaussianBlur", null, ("Input", "image", "ImageLoaded")));
         var missingFile = Pipeline("p", Source("image", "missing"));
+        var emptyExtension = Pipeline("p", Node("save", "FileImageDestination", new() { ["Directory"] = _dir, ["FileName"] = "out", ["Extension"] = "" }));
         WriteImage("input", (0, 0, 0, 255));
 
         PipelineRegistrationResult Failure(PipelineConfig config) => Assert.Throws<PipelineValidationException>(() => _registry.Register(_factory, _validator, "p", config)).RegistrationResult;
 
         Assert.Single(Failure(missingParameter).ErrorParameters["image"]["FileName"]);
         Assert.Single(Failure(outOfRange).ErrorParameters["blur"]["Radius"]);
+        // The custom [HasValidator] comes from the service provider through DiNodeValidator.
+        Assert.Single(Failure(emptyExtension).ErrorParameters["save"]["Extension"]);
         Assert.Contains("has type NodePipeline.Application.ImageBuffer", Failure(typeMismatch).ErrorPorts["blur"]["IN_blur.Input"].Single().ErrorMessage);
         var fileResult = Failure(missingFile);
         Assert.Equal(1, fileResult.ErrorsCount);
