@@ -220,11 +220,11 @@ public class PipelineRegistrationResult
 
     /// <summary>
     /// Counts the nodes whose own result has this severity while none of their parameters and ports
-    /// has it, such as a node validator's error.
+    /// has it, such as a node validator's error. The views passed in hold an entry for every node.
     /// </summary>
     private static int CountNodeLevel(
         IReadOnlyDictionary<string, NodeValidationResult> nodes,
         IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> parameters,
         IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> ports)
-        => nodes.Keys.Count(id => parameters.GetValueOrDefault(id)?.Count is null or 0 && ports.GetValueOrDefault(id)?.Count is null or 0);
+        => nodes.Keys.Count(id => parameters[id].Count == 0 && ports[id].Count == 0);
 }

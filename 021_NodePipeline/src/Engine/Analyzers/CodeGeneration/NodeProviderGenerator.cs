@@ -33,7 +33,7 @@ public class NodeProviderGenerator : IIncrementalGenerator
             var diagnostics = new List<Diagnostic>();
             var model = Build([..symbols.Where(s => s != null).Distinct<INamedTypeSymbol>(SymbolEqualityComparer.Default)!], diagnostics);
             diagnostics.ForEach(spc.ReportDiagnostic);
-            // As in 022, an error in a node declaration stops generation; warnings do not.
+            // An error in a node declaration stops generation; warnings do not.
             if (diagnostics.Any(q => q.Severity > DiagnosticSeverity.Warning))
                 return;
 
