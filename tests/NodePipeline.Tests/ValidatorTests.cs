@@ -26,6 +26,18 @@ public class ValidatorTests
     }
 
     [Theory]
+    [InlineData(null, ValidationResult.Valid)]
+    [InlineData(11, ValidationResult.HasErrors)]
+    public void NumberRangeValidator_PassesAnEmptyNullableFieldAndChecksAValue(int? value, ValidationResult expected)
+    {
+        var validator = new NumberRangeValidator<int>(Localizer, 1, 10);
+
+        var result = validator.Validate(new NodeField<int?> { Value = value });
+
+        Assert.Equal(expected, result.Result);
+    }
+
+    [Theory]
     [InlineData("abc", 3, 10, ValidationResult.Valid)]
     [InlineData("ab", 3, 10, ValidationResult.HasErrors)]
     [InlineData("abcdefghijk", 3, 10, ValidationResult.HasErrors)]

@@ -15,14 +15,22 @@ public sealed class NumberRangeValidator<T>(IPipelineLocalizationProvider locali
     private readonly T? _min = min;
     private readonly T? _max = max;
 
-    public override NodeFieldValidationResult Validate(INodeField<T> nodeField)
+    public override NodeFieldValidationResult Validate(INodeField<T> nodeField) => Validate(nodeField.Value);
+
+    /// <summary>
+    /// A nullable field passes while it holds null; a value is checked against the bounds.
+    /// </summary>
+    public NodeFieldValidationResult Validate(INodeField<T?> nodeField)
+        => HasValue(nodeField.Value, out var value) ? Validate(value) : SuccessResult;
+
+    private NodeFieldValidationResult Validate(T value)
     {
         // The minimum is checked first, so a value below min is reported as such even if it also
         // breaks max.
-        if (_min is not null && nodeField.Value < _min)
+        if (_min is not null && value < _min)
             return new(ValidationResult.HasErrors, _localizer.GetLocalizedString(Constants.ValidationResults.NodeValidation.NumberRangeMinError, _culture, _min));
 
-        if (_max is not null && nodeField.Value > _max)
+        if (_max is not null && value > _max)
             return new(ValidationResult.HasErrors, _localizer.GetLocalizedString(Constants.ValidationResults.NodeValidation.NumberRangeMaxError, _culture, _max));
 
         return SuccessResult;

@@ -650,6 +650,8 @@ internal static class NodeFactoryGenerator
         sb.AppendLine("        if (type == typeof(bool)) return (T)(object)false;");
         sb.AppendLine("        if (type == typeof(Guid)) return (T)(object)Guid.Empty;");
         sb.AppendLine("        if (type.IsEnum) return default;");
+        // A nullable value type that is not given defaults to null.
+        sb.AppendLine("        if (Nullable.GetUnderlyingType(type) is not null) return default;");
         sb.AppendLine("        throw new NotSupportedException(type.Name);");
         sb.AppendLine("    }");
         
@@ -682,8 +684,9 @@ internal static class NodeFactoryGenerator
                 case int or long or short or byte or uint or ulong or ushort or sbyte:
                     // Integral values are emitted with their ToString form and no suffix. The
                     // literal then takes the type C# infers from its size, and the return converts
-                    // it to object.
-                    codeBuilder.Append($"return {value};");
+                    // it to object. An enum default arrives as its underlying number, so it is
+                    // cast back to the field's enum type.
+                    codeBuilder.Append(parameterDescriptor.IsValueEnum ? $"return ({parameterType})({value});" : $"return {value};");
                     break;
                 case float f:
                     // Invariant culture keeps the decimal separator a dot, because a comma would
