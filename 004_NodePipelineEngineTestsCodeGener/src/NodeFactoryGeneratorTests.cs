@@ -133,8 +133,8 @@ public partial class NodeFactoryGeneratorTests
     }
 
     /// <summary>
-    /// This expects the ConnectPorts struct text, the same text the ConnectPortsStruct test checks,
-    /// rather than the PortConnectionInfo class.
+    /// This expects the PortConnectionInfo class text, the same declaration the GetAllPorts test
+    /// checks ahead of GetAllPorts.
     /// </summary>
     [Fact]
     public void PortConnectionInfo_ShouldBeDeclaredInGeneratedCode()
@@ -143,14 +143,15 @@ public partial class NodeFactoryGeneratorTests
 
         _generatedCode.ShouldContain(
 @"
-    public struct ConnectPorts<TPort> 
-        where TPort : struct, IConvertible
+    private sealed class PortConnectionInfo
     {
-        public string InputPropertyName { get; set; }
-        public TPort FromPort { get; set; }
+        public string PropertyName { get; set; }
 
-        public string OutputPropertyName { get; set; }
-        public TPort ToPort { get; set; }
+        public ConnectionPortType PortType { get; set; }
+
+        public Guid PortId { get; set; }
+        public string PortValueType { get; set; }
+        public bool IsRequired { get; set; }
     }");
     }
 
@@ -387,11 +388,11 @@ public partial class NodeFactoryGeneratorTests
     {
         // The method name comes from stripping Create and Model from the factory name, so
         // CreateThreePortNode2Model gives GetNodePortsOfThreePortNode2.
-        GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(ThreePortNode2));
+        GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(ThreePortNode), typeof(ThreePortNode2));
 
-        // Both cases expect a ThreePortNode2 parameter, even the ThreePortNode case.
+        // Each case expects the fully qualified node type that its factory name stands for.
         _generatedCode.ShouldWithin(@$"
-    private static NodePortInfo GetNodePortsOf{factoryMethod.Replace("Create", "").Replace("Model", "")}(ThreePortNode2 node)", new ScopeEndLocatorConstructorOfNodePortsInfo(this))
+    private static NodePortInfo GetNodePortsOf{factoryMethod.Replace("Create", "").Replace("Model", "")}(NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.{factoryMethod.Replace("Create", "").Replace("Model", "")} node)", new ScopeEndLocatorConstructorOfNodePortsInfo(this))
                          .ShouldContain(@"
             new NodePortInfo
             {
@@ -407,10 +408,10 @@ public partial class NodeFactoryGeneratorTests
     [InlineData("CreateThreePortNode2Model")]
     public void SpecificGetNodePortsMethod_ContainsCorrectDisallowNullableInputProperty(string factoryMethod)
     {
-        GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(ThreePortNode2));
+        GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(ThreePortNode), typeof(ThreePortNode2));
 
         _generatedCode.ShouldWithin(@$"
-    private static NodePortInfo GetNodePortsOf{factoryMethod.Replace("Create", "").Replace("Model", "")}(ThreePortNode2 node)", new ScopeEndLocatorConstructorOfNodePortsInfo(this))
+    private static NodePortInfo GetNodePortsOf{factoryMethod.Replace("Create", "").Replace("Model", "")}(NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.{factoryMethod.Replace("Create", "").Replace("Model", "")} node)", new ScopeEndLocatorConstructorOfNodePortsInfo(this))
                          .ShouldContain(@"
             new NodePortInfo
             {
@@ -498,12 +499,13 @@ public partial class NodeFactoryGeneratorTests
     {
         GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(OneParameterNode));
 
-        // The expected body is empty, so this only matches generated text with nothing between the
-        // braces.
+        // The expected text runs into the switch on the node type name that dispatches to each
+        // node's outputs.
         _generatedCode.ShouldContain(@"
     public static object[]? GetNodeOutputs(Engine.Model.NodeModel node)
     {
-    }");
+        return node.GetType().Name switch
+        {");
     }
 
     [Fact]
@@ -529,8 +531,7 @@ public partial class NodeFactoryGeneratorTests
 
         _generatedCode.ShouldContain(@$"
     private static object[] GetNodeOutputsOf{mockNodeType.Name}(NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.{mockNodeType.Name} node)
-    {{
-    }}");
+    {{");
     }
 
     [Fact]
@@ -539,9 +540,7 @@ public partial class NodeFactoryGeneratorTests
         GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(ThreeParameterNode));
 
         _generatedCode.ShouldWithin(@"
-    private static object[] GetNodeOutputsOfThreeParameterNode(NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.ThreeParameterNode node)
-    {
-    }", new ScopeEndLocatorNodeOutputsMethod(this))
+    private static object[] GetNodeOutputsOfThreeParameterNode(NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.ThreeParameterNode node)", new ScopeEndLocatorNodeOutputsMethod(this))
                          .ShouldContain(@"
             node.Parameter1,
             node.Parameter2,
@@ -730,23 +729,18 @@ public partial class NodeFactoryGeneratorTests
     {
         GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(OneParameterNode));
 
-        // This expects a switch arm that returns false for OneParameterNodeModel inside a method
-        // that has no switch in its shown body.
-        _generatedCode.ShouldWithin(@"
-    public static bool ConnectPorts(Engine.Model.NodeModel node1, Engine.Model.NodeModel node2, Engine.NodeBinder.ConnectionRequest request)
-    {
-        var nodeType = node1.GetType().Name;
-        return PortBinders[nodeType](node1, node2, request);
-    }", new ScopeEndLocatorConnectPortsMethod(this))
-                      .ShouldContain(@"
-            nameof(OneParameterNodeModel) => false,")
-                      .UnderEachScope();
+        // ConnectPorts dispatches through the PortBinders dictionary, so every node must have its
+        // entry there, as for the other dictionary-dispatched methods.
+        AssertMethodCallForAllNodesWithSwitchCaseWhereResultOfPropertyGetterByPassingTheNodeThatExistInDictionaryAndEqualsToParameterName(
+            "ConnectPorts",
+            typeof(StubbingNodes.Node1Stub),
+            typeof(StubbingNodes.Node2Stub));
     }
 
     [Theory]
     [InlineData(typeof(ThreePortNode), "CreateThreePortNodeModel")]
     [InlineData(typeof(ThreePortNode2), "CreateThreePortNode2Model")]
-    [InlineData(typeof(SimpleNamedNode), "CreateSimpleNamedNodeModel")]
+    [InlineData(typeof(ThreePortNodeWithReferenceAndStructInputs), "CreateThreePortNodeWithReferenceAndStructInputsModel")]
     public void SpecificConnectPortsMethod_ShouldExistInGeneratedCode(Type mockNodeType, string factoryMethod)
     {
         GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(mockNodeType);
@@ -757,18 +751,18 @@ public partial class NodeFactoryGeneratorTests
         _generatedCode.ShouldWithin(@$"
         // requires incoming node models (node1 maps to model.From)
         private static bool TryConnectPortsOf{mockNodeType.Name}(Engine.Model.NodeModel node1, Engine.Model.NodeModel node2, Engine.NodeBinder.ConnectionRequest request)", new ScopeEndLocatorConnectPortsOfNodeMethod(this))
-                         .ShouldContain(@"
-                if (node1 is NodeModel<ThreePortNode> nodePipelineNodeModel1 && node2 is NodeModel nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof(ThreePortNode.Parameter2))
-                {
+                         .ShouldContain(@$"
+                if (node1 is NodeModel<{mockNodeType.Name}> nodePipelineNodeModel1 && node2 is NodeModel nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof({mockNodeType.Name}.Parameter2))
+                {{
                     nodePipelineNodeModel1.Instance.Parameter1.Bind(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance)!);
                     return true;
-                }")
-                         .ShouldContain(@"
-                if (node1 is NodeModel<ThreePortNode> nodePipelineNodeModel1 && node2 is NodeModel<ThreePortNode> nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof(ThreePortNode.Parameter2))
-                {
+                }}")
+                         .ShouldContain(@$"
+                if (node1 is NodeModel<{mockNodeType.Name}> nodePipelineNodeModel1 && node2 is NodeModel<{mockNodeType.Name}> nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof({mockNodeType.Name}.Parameter2))
+                {{
                     nodePipelineNodeModel1.Instance.Parameter1.Bind(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance)!);
                     return true;
-                }
+                }}
 
                 return false;")
                          .Repeat(3)
@@ -778,8 +772,9 @@ public partial class NodeFactoryGeneratorTests
     [Fact]
     public void SpecificMethod_CallsBindingMethodForAllNodeOutputPorts()
     {
-        // Every output of every node type must produce its own if block, so ThreePortNode2 and the
-        // reference-and-struct node each appear once per output, Parameter2 and Parameter3.
+        // Every output of every node type must produce its own if block in that node type's own
+        // method, so ThreePortNode2 and the reference-and-struct node each appear once per output,
+        // Parameter2 and Parameter3.
         GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(typeof(OneInputAndOneOutputPortWithDifferentValueTypesNode), typeof(ThreePortNode2), typeof(ThreePortNode), typeof(ThreePortNodeWithReferenceAndStructInputs));
 
         _generatedCode.ShouldWithin(@$"
@@ -791,6 +786,11 @@ public partial class NodeFactoryGeneratorTests
                     nodePipelineNodeModel1.Instance.Parameter.Bind(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance)!);
                     return true;
                 }")
+                         .UnderEachScope();
+
+        _generatedCode.ShouldWithin(@$"
+        // requires incoming node models (node1 maps to model.From)
+        private static bool TryConnectPortsOfThreePortNode2(Engine.Model.NodeModel node1, Engine.Model.NodeModel node2, Engine.NodeBinder.ConnectionRequest request)", new ScopeEndLocatorConnectPortsOfNodeMethod(this))
                          .ShouldContain(@"
                 if (node1 is NodeModel<ThreePortNode2> nodePipelineNodeModel1 && node2 is NodeModel nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof(ThreePortNode2.Parameter2))
                 {
@@ -803,12 +803,22 @@ public partial class NodeFactoryGeneratorTests
                     nodePipelineNodeModel1.Instance.Parameter1.Bind(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance)!);
                     return true;
                 }")
+                         .UnderEachScope();
+
+        _generatedCode.ShouldWithin(@$"
+        // requires incoming node models (node1 maps to model.From)
+        private static bool TryConnectPortsOfThreePortNode(Engine.Model.NodeModel node1, Engine.Model.NodeModel node2, Engine.NodeBinder.ConnectionRequest request)", new ScopeEndLocatorConnectPortsOfNodeMethod(this))
                          .ShouldContain(@"
                 if (node1 is NodeModel<ThreePortNode> nodePipelineNodeModel1 && node2 is NodeModel nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof(ThreePortNode.Parameter2))
                 {
                     nodePipelineNodeModel1.Instance.Parameter1.Bind(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance)!);
                     return true;
                 }")
+                         .UnderEachScope();
+
+        _generatedCode.ShouldWithin(@$"
+        // requires incoming node models (node1 maps to model.From)
+        private static bool TryConnectPortsOfThreePortNodeWithReferenceAndStructInputs(Engine.Model.NodeModel node1, Engine.Model.NodeModel node2, Engine.NodeBinder.ConnectionRequest request)", new ScopeEndLocatorConnectPortsOfNodeMethod(this))
                          .ShouldContain(@"
                 if (node1 is NodeModel<ThreePortNodeWithReferenceAndStructInputs> nodePipelineNodeModel1 && node2 is NodeModel nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof(ThreePortNodeWithReferenceAndStructInputs.Parameter2))
                 {
@@ -827,7 +837,7 @@ public partial class NodeFactoryGeneratorTests
     [Theory]
     [InlineData(typeof(ThreePortNode), "CreateThreePortNodeModel")]
     [InlineData(typeof(ThreePortNode2), "CreateThreePortNode2Model")]
-    [InlineData(typeof(SimpleNamedNode), "CreateSimpleNamedNodeModel")]
+    [InlineData(typeof(ThreePortNodeWithReferenceAndStructInputs), "CreateThreePortNodeWithReferenceAndStructInputsModel")]
     public void SpecificMethod_ConnectPortsMethodCallOfRequiredInputPortShouldHaveIsRequiredParameterSet(Type mockNodeType, string factoryMethod)
     {
         GivenGeneratedCodeOfNodeModelsLocatedAheadOfTypeInInvokingProject(mockNodeType);
@@ -835,18 +845,18 @@ public partial class NodeFactoryGeneratorTests
         _generatedCode.ShouldWithin(@$"
         // requires incoming node models (node1 maps to model.From)
         private static bool TryConnectPortsOf{mockNodeType.Name}(Engine.Model.NodeModel node1, Engine.Model.NodeModel node2, Engine.NodeBinder.ConnectionRequest request)", new ScopeEndLocatorConnectPortsOfNodeMethod(this))
-                         .ShouldContain(@"
-                if (node1 is NodeModel<ThreePortNode> nodePipelineNodeModel1 && node2 is NodeModel nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof(ThreePortNode.Parameter2))
-                {
+                         .ShouldContain(@$"
+                if (node1 is NodeModel<{mockNodeType.Name}> nodePipelineNodeModel1 && node2 is NodeModel nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof({mockNodeType.Name}.Parameter2))
+                {{
                     nodePipelineNodeModel1.Instance.Parameter1.Bind(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance)!);
                     return true;
-                }")
-                         .ShouldContain(@"
-                if (node1 is NodeModel<ThreePortNode> nodePipelineNodeModel1 && node2 is NodeModel<ThreePortNode> nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof(ThreePortNode.Parameter2))
-                {
+                }}")
+                         .ShouldContain(@$"
+                if (node1 is NodeModel<{mockNodeType.Name}> nodePipelineNodeModel1 && node2 is NodeModel<{mockNodeType.Name}> nodePipelineNodeModel2 && ValidateObjectType(nodePipelineNodeModel1.Instance.Parameter1, TryGetIConvertibleFromObject(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance))) && request.OutputPropertyName == nameof({mockNodeType.Name}.Parameter2))
+                {{
                     nodePipelineNodeModel1.Instance.Parameter1.Bind(nodePipelineNodeModel2.Instance.GetType().GetProperty(request.OutputPropertyName)?.GetValue(nodePipelineNodeModel2.Instance)!);
                     return true;
-                }
+                }}
 
                 return false;")
                          .Repeat(3)

@@ -34,7 +34,7 @@ public class DiNodeFactoryGeneratorTests
         // the node type without needing a using directive.
         var nodeKey = $"typeof({nodeType.FullName})";
         var factoryType = typeof(NodeFactory);
-        var factoryKey = $"typeof({factoryType.FullName})";
+        var factoryKey = factoryType.FullName;
             
         // Matched as exact text, so any change in spacing, cast form or method name in the
         // generator breaks this test.

@@ -223,8 +223,8 @@ public class NodeFactoryGeneratorTests
         // for field lookups; both reach past their own method.
         foreach (var field in nodeTypeFields)
         {
-            Assert.Contains($"model.{field.Name} = ", getMethod);
-            Assert.Contains($"fieldAbstractions.{field.Name}", setMethod);
+            Assert.Contains($"model.{field.Name} = ", setMethod);
+            Assert.Contains($"fieldAbstractions.{field.Name}", getMethod);
         }
     }
 
@@ -252,11 +252,10 @@ public class NodeFactoryGeneratorTests
         // Assert 
         Assert.Contains("case typeof(OneParameterNode): return new string[] { \"Parameter\" };", result);
         Assert.Contains("case typeof(OneInputAndOneOutputPortSimpleNode): return Array.Empty<string>();", result);
-        // The third code stays "Parameter3" here even though this node names it "p3", while the
-        // similar test below expects its own custom code; the two disagree about whether a custom
-        // name is used.
-        Assert.Contains("case typeof(NodeWithEnumParameter1): return new string[] { \"Parameter1\", \"Parameter2\", \"Parameter3\" };", result);
-        Assert.Contains("case typeof(NodeWithEnumParameter2): return new string[] { \"Parameter1\", \"Parameter2\", \"Parameter3\" };", result);
+        // A custom code given in the NodeField attribute replaces the property name, so the third
+        // codes are "p3" and "p3abc".
+        Assert.Contains("case typeof(NodeWithEnumParameter1): return new string[] { \"Parameter1\", \"Parameter2\", \"p3\" };", result);
+        Assert.Contains("case typeof(NodeWithEnumParameter2): return new string[] { \"Parameter1\", \"Parameter2\", \"p3abc\" };", result);
         Assert.Contains("case typeof(SimpleNamedNode): return Array.Empty<string>();", result);
     }
         
@@ -278,8 +277,8 @@ public class NodeFactoryGeneratorTests
         // Assert 
         Assert.Contains("GetParameterCodes(IReadOnlyDictionary<string, object?> nodeFieldsAsDictionary)", result);
         Assert.Contains("case typeof(OneParameterNode): return new string[] { \"Parameter\" };", result);
-        Assert.Contains("case typeof(NodeWithEnumParameter1): return new string[] { \"Parameter1\", \"Parameter2\", \"Parameter3\" };", result);
-        Assert.Contains("case typeof(NodeWithEnumParameter2): return new string[] { \"Parameter1\", \"Parameter2\", \"Parameter3\" };", result);
+        Assert.Contains("case typeof(NodeWithEnumParameter1): return new string[] { \"Parameter1\", \"Parameter2\", \"p3\" };", result);
+        Assert.Contains("case typeof(NodeWithEnumParameter2): return new string[] { \"Parameter1\", \"Parameter2\", \"p3abc\" };", result);
     }
         
     /// <summary>
@@ -337,8 +336,8 @@ public class NodeFactoryGeneratorTests
         var result = generator.GenerateAllNodesFactory(nodeTypes);
             
         // Assert
-        Assert.Contains($"case typeof(NodeWithEnumParameter1): return new string[] {{ \"Parameter1\", \"Parameter2\", \"Parameter3\" }};", result);
-        Assert.Contains($"case typeof(NodeWithEnumParameter2): return new string[] {{ \"Parameter1\", \"Parameter2\", \"Parameter3\" }};", result);
+        Assert.Contains($"case typeof(NodeWithEnumParameter1): return new string[] {{ \"Parameter1\", \"Parameter2\", \"p3\" }};", result);
+        Assert.Contains($"case typeof(NodeWithEnumParameter2): return new string[] {{ \"Parameter1\", \"Parameter2\", \"p3abc\" }};", result);
     }
         
     /// <summary>
@@ -505,12 +504,12 @@ public class NodeFactoryGeneratorTests
         var result = generator.GenerateAllNodesFactory(nodeTypes);
             
         // Assert 
-        Assert.Contains($"model.Input1 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.Contains($"model.Input1 = null;",result.Substring(result.IndexOf("InitializeFalseAssignmentTest")));
-        Assert.Contains($"model.Input2 = portModel.IsInput;",result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.Contains($"model.Input2 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeFalseAssignmentTest")));
+        Assert.Contains($"model.Input1 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.Contains($"model.Input1 = null;",result.Substring(result.IndexOf("InitializeThreePortNodeModelPorts")));
+        Assert.Contains($"model.Input2 = portModel.IsInput;",result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.Contains($"model.Input2 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeThreePortNodeModelPorts")));
     }
         
     /// <summary>
@@ -534,12 +533,12 @@ public class NodeFactoryGeneratorTests
         var result = generator.GenerateAllNodesFactory(nodeTypes);
     
         // Assert    
-        Assert.Contains($"model.Input1 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.Contains($"model.Input1 = null;",result.Substring(result.IndexOf("InitializeFalseAssignmentTest")));
-        Assert.Contains($"model.Input2 = portModel.IsInput;",result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.Contains($"model.Input2 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeTrueAssignmentTest")));
-        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeFalseAssignmentTest")));
+        Assert.Contains($"model.Input1 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.Contains($"model.Input1 = null;",result.Substring(result.IndexOf("InitializeThreePortNodeModelPorts")));
+        Assert.Contains($"model.Input2 = portModel.IsInput;",result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.Contains($"model.Input2 = portModel.IsInput;", result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeThreePortNode2ModelPorts")));
+        Assert.DoesNotContain($"model.Parameter = ", result.Substring(result.IndexOf("InitializeThreePortNodeModelPorts")));
     }
         
     [Fact]
@@ -733,7 +732,7 @@ public class NodeFactoryGeneratorTests
         Assert.Contains($"case typeof({mockNodeType.Name}):", result);
         // The expected name has "Node" twice, as in "ThreeParameterNodeNodeParametersValues",
         // which matches the generator's naming.
-        Assert.Matches($@"model\.{mockNodeType.Name}NodeNodeParametersValues\(nodeFields, values", result);
+        Assert.Matches($@"model\.{mockNodeType.Name}NodeParametersValues\(nodeFields, values", result);
     }
         
     [Fact]
@@ -832,8 +831,8 @@ public class NodeFactoryGeneratorTests
         var result = generator.GenerateAllNodesFactory(nodeTypes);
 
         // Assert 
-        Assert.Contains($"Parameter1 => default", result);
-        Assert.Contains($"Parameter2 => \"3\"",result);
+        Assert.Contains($"\"Parameter1\" => default", result);
+        Assert.Contains($"\"Parameter2\" => \"3\"",result);
     }
 
     [Fact]
@@ -918,7 +917,7 @@ public class NodeFactoryGeneratorTests
         Assert.Contains("case typeof(ThreePortNode): return ConnectThreePortNodeModelPortss(portMappings, (ThreePortNode)source, (ThreePortNode)destination);", result);
         Assert.Contains("case typeof(ThreePortNode2): return ConnectThreePortNode2ModelPortss(portMappings, (ThreePortNode2)source, (ThreePortNode2)destination);", result);
         Assert.Contains("case typeof(SimpleNamedNode): return ConnectSimpleNamedNodeModelPortss(portMappings, (SimpleNamedNode)source, (SimpleNamedNode)destination);", result);
-        Assert.DoesNotContain("case typeof(OneParameterNode):", result);
+        Assert.DoesNotContain("case typeof(OneParameterNode): return ConnectOneParameterNodeModelPortss(", result);
     }
     
     [Theory]
@@ -936,8 +935,8 @@ public class NodeFactoryGeneratorTests
     
         // Assert
         Assert.Contains($"case typeof({mockNodeType.Name}):", result);
-        // \S stands for any single non-space character, so this matches the "Portss" suffix.
-        Assert.Matches($@"Connect{mockNodeType.Name}Model\Ss\(Dictionary<PortConnectionInfo, PortConnectionInfo> portMappings, {mockNodeType.Name} source, {mockNodeType.Name} destination\)", result);
+        // The connect method name ends in "Portss", as in the case lines of the test above.
+        Assert.Matches($@"Connect{mockNodeType.Name}ModelPortss\(Dictionary<PortConnectionInfo, PortConnectionInfo> portMappings, {mockNodeType.Name} source, {mockNodeType.Name} destination\)", result);
     }
     
     [Fact]
@@ -963,7 +962,7 @@ public class NodeFactoryGeneratorTests
     public void SpecificMethod_ConnectPortsMethodCallOfRequiredInputPortShouldHaveIsRequiredParameterSet(Type mockNodeType, string factoryMethod)
     {
         // Arrange
-        var nodeTypes = new List<Type>{ mockNodeType };
+        var nodeTypes = new List<Type> { typeof(ThreePortNode), typeof(ThreePortNode2), typeof(SimpleNamedNode), };
 
         // Act
         var generator = new EngineCodeGeneratorService();
@@ -983,7 +982,7 @@ public class NodeFactoryGeneratorTests
     public void SpecificMethod_ConnectPortsMethodCallOfRequiredInputPortShouldHaveDisallowNullableOutputParameterSet(Type mockNodeType, string factoryMethod)
     {
         // Arrange
-        var nodeTypes = new List<Type>{ mockNodeType };
+        var nodeTypes = new List<Type> { typeof(ThreePortNode), typeof(ThreePortNode2), typeof(SimpleNamedNode), };
 
         // Act
         var generator = new EngineCodeGeneratorService();

@@ -171,7 +171,7 @@ public class NodeValidatorGeneratorTests
         var result = generator.GenerateAllNodesValidator(nodeTypes);
 
         // Assert 
-        Assert.Contains($"private static nodeValidationResult ValidateNodeModel(nodeFieldAbstractions nodeFields, {mockNodeType.Name} model, NodeFieldValidationRegistry nodeValidator)", result);
+        Assert.Contains($"private static nodeValidationResult Validate{mockNodeType.Name}Model(nodeFieldAbstractions nodeFields, {mockNodeType.Name} model, NodeFieldValidationRegistry nodeValidator)", result);
         Assert.Matches($@"public static nodeValidationResult Validate{mockNodeType.Name}ModelNodeFields\(nodeFieldAbstractions nodeFields, {mockNodeType.Name} model, NodeFieldValidationRegistry nodeValidator\)", result);
     }
     

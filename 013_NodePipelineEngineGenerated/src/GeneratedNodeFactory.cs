@@ -183,9 +183,9 @@ public sealed class GeneratedNodeFactory : INodeFactory
             isRequired);
         if (connection is null || connection.Connected) return;
 
-        // Any nullable-struct output is taken here. For such an output, the later branches are
-        // reached only when this pattern does not match.
-        if (typeof(T).IsValueType &&
+        // Any nullable-struct output is taken here, unless the input disallows nullable outputs;
+        // that case goes on to the branch below that rejects it.
+        if (typeof(T).IsValueType && !disallowNullableOutput &&
             connection.OutputFieldObj is INodeField<T?> outNullable)
         {
             // Output nullable struct -> input struct

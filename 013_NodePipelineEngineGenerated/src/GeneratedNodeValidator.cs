@@ -134,10 +134,9 @@ namespace NodePipeline.Engine.Generated
                     GetNodeInputKey(nodeId, inputPort.Name),
                     out InputSource? nodeConnection);
 
-                // An optional input with no entry is silently accepted. An entry whose value is
-                // null matches neither branch and is not validated, even when the input is
-                // required.
-                if (inputPort.Required && !portExists)
+                // An optional input with no entry, or with a null value, is silently accepted. A
+                // required input with either is reported as having no connection.
+                if (inputPort.Required && (!portExists || nodeConnection == null))
                 {
                     inputPortValidationResults[fieldCode]
                         .Add(new NodeFieldValidationResult(

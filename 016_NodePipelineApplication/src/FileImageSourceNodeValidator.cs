@@ -13,10 +13,10 @@ namespace NodePipeline.Application
             // produce "name..png".
             var fullPath = Path.Combine((string)nodeFields["Directory"], (string)nodeFields["FileName"] + '.' + ((string)nodeFields["Extension"]).TrimStart('.'));
 
-            // A relative path is resolved against the application base directory, not the current
-            // working directory.
+            // A relative path is resolved against the current working directory, as the node's
+            // Execute resolves it.
             if (!Path.IsPathRooted(fullPath))
-                fullPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fullPath);
+                fullPath = Path.GetFullPath(fullPath);
 
             // Only checks existence; the file is not decoded here, so a corrupt file still passes.
             return File.Exists(fullPath) ? SuccessResult : new NodeValidationResult(ValidationResult.HasErrors,

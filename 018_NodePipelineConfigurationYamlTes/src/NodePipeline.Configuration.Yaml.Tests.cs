@@ -140,6 +140,19 @@ public class YamlEditorConfigLoaderTests
         Assert.Equal(expectedException, exception.GetType());
     }
 
+    [Fact]
+    public void LoadsKeysWithoutValuesAsEmptySections()
+    {
+        var noNodes = LoadFromYaml("name: empty\nnodes:\n");
+        var emptySections = LoadFromYaml("name: sections\nnodes:\n  - id: node1\n    type: T\n    parameters:\n    inputs:\n    outputs:\n");
+
+        Assert.Empty(noNodes.Nodes);
+        var node = Assert.Single(emptySections.Nodes);
+        Assert.Empty(node.Parameters);
+        Assert.Empty(node.Inputs);
+        Assert.Empty(node.Outputs);
+    }
+
     // ─── Хелпер ───────────────────────────────────────────────────────────────
 
     private static EditorPipelineConfig LoadFromYaml(string yaml)

@@ -137,7 +137,7 @@ public static class NodeModelBuilder
 				if (IsIntegerType(fieldType))
 					return null;
 				return ReportDiagnostic(prop, $"Integer default value is not compatible with field type '{fieldType.Name}'.");
-			case decimal decimalValue:
+			case decimal or double or float:
 				if (IsDecimalCompatible(fieldType))
 					return null;
 				return ReportDiagnostic(prop, $"Decimal default value is not compatible with field type '{fieldType.Name}'.");
@@ -147,10 +147,11 @@ public static class NodeModelBuilder
 				return ReportDiagnostic(prop, $"String default value is not compatible with field type '{fieldType.Name}'.");
 		}
 
-		// This is the fallback for values other than int, decimal and string. It compares the
-		// Roslyn display string of the field type with the runtime full name of the value's type.
+		// This is the fallback for values other than int, floating-point and string. It compares the
+		// metadata name of the field type, such as System.Boolean, with the runtime full name of the
+		// value's type.
 		var valueType = value?.GetType().FullName;
-		if (valueType is null || !string.Equals(fieldType.ToDisplayString(), valueType))
+		if (valueType is null || !string.Equals(fieldType.ContainingNamespace?.ToDisplayString() + "." + fieldType.MetadataName, valueType))
 			return ReportDiagnostic(prop, $"Default value type '{valueType}' does not match field type '{fieldType.Name}'.");
 
 		return null;

@@ -45,7 +45,7 @@ public class GeneratorOutputTests
     }
 
     [Fact]
-    public void NullableAndEnumParameters_CompileAndDefaultToNullAndTheDeclaredEnumValue()
+    public void NullableEnumAndCharParameters_CompileAndDefaultToNullAndTheDeclaredValues()
     {
         // Arrange
         const string source = """
@@ -72,6 +72,10 @@ public class GeneratorOutputTests
                 [HasDefaultValue<Shade>(Shade.Dark)]
                 public NodeField<Shade> Tone { get; set; } = null!;
 
+                [NodeField(FieldDirection.Parameter)]
+                [HasDefaultValue<char>('\'')]
+                public NodeField<char> Quote { get; set; } = null!;
+
                 public void Execute() { }
             }
             """;
@@ -87,6 +91,7 @@ public class GeneratorOutputTests
         var factory = (INodeFactory)Activator.CreateInstance(assembly.GetType("NodePipeline.Engine.Generated.GeneratedNodeFactory")!)!;
         Assert.Null(factory.GetParameterDefaultValue("Shapes", "Optional"));
         Assert.Equal("Dark", factory.GetParameterDefaultValue("Shapes", "Tone")?.ToString());
+        Assert.Equal('\'', factory.GetParameterDefaultValue("Shapes", "Quote"));
     }
 
     /// <summary>

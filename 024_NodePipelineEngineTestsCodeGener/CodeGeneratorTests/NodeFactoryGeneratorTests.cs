@@ -308,9 +308,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
         [Fact]
         public void SpecificGetParameterCodesMethod_ContainsAllParameters()
         {
-            // This uses the full type name, dots included, not the sanitized short name. The
-            // lookup matches only if the generator names the method the same way.
-            var nodeType = typeof(ThreeParameterNode).FullName;
+            var nodeType = ThreeParameterNode.GetDescriptor().TypeNameShortSanitized;
             string methodName = $"GetParameterCodesFor__{nodeType}__Node";
             
             var code = NodeFactoryGenerator.Generate(TestNodeModelFactory.CreateThreeParameterNodeModel());
@@ -1099,6 +1097,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 var structText = $"ConnectPortsStruct(pipelineId, nodeId, \"{descriptor.TypeNameShort}\", node.{field.PropertyName}, nameof(node.{field.PropertyName}), inputs, \"{field.FieldName}\", createdNodes";
                 var classText = $"ConnectPortsClass(pipelineId, nodeId, \"{descriptor.TypeNameShort}\", node.{field.PropertyName}, nameof(node.{field.PropertyName}), inputs, \"{field.FieldName}\", createdNodes";
                 var portCallStartText = mtd.Contains(structText) ? structText : classText;
+                Assert.Contains(portCallStartText, mtd);
                 int portCallStartIndex = mtd.IndexOf(portCallStartText, StringComparison.Ordinal) + portCallStartText.Length;
                 
                 // The call text runs to the next semicolon, which covers the named optional

@@ -10,9 +10,9 @@ namespace NodePipeline.Tests;
 /// </summary>
 public class ConsoleProgramTests
 {
-    private static (int ExitCode, string Output) Run(params string[] args)
+    private static (int ExitCode, string Output) Run(string workingDirectory, params string[] args)
     {
-        var start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true };
+        var start = new ProcessStartInfo("dotnet") { WorkingDirectory = workingDirectory, RedirectStandardOutput = true };
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "NodePipeline.ConsoleApp.dll"));
         foreach (var arg in args) start.ArgumentList.Add(arg);
         start.Environment["LANG"] = "en_US.UTF-8";
@@ -29,7 +29,7 @@ public class ConsoleProgramTests
         var resultPath = Path.Combine(AppContext.BaseDirectory, "Example", "result.png");
         File.Delete(resultPath);
 
-        var (exitCode, output) = Run("Example/pipeline.yaml");
+        var (exitCode, output) = Run(AppContext.BaseDirectory, "Example/pipeline.yaml");
 
         Assert.Equal(0, exitCode);
         Assert.Contains("Pipeline 'example' registered with 2 warning(s).", output);
@@ -49,10 +49,16 @@ public class ConsoleProgramTests
         var yaml = Path.Combine(Directory.CreateTempSubdirectory().FullName, "missing.yaml");
         File.WriteAllText(yaml, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Example", "pipeline.yaml")).Replace("value: input", "value: missing"));
 
-        var (exitCode, output) = Run(yaml);
+        var (exitCode, output) = Run(AppContext.BaseDirectory, yaml);
+        // The example's relative directory is resolved against the working directory, as the
+        // nodes resolve it, so it is not found from a folder without the example.
+        var elsewhere = Path.GetDirectoryName(yaml)!;
+        var (exitCodeElsewhere, outputElsewhere) = Run(elsewhere, Path.Combine(AppContext.BaseDirectory, "Example", "pipeline.yaml"));
 
         Assert.Equal(255, exitCode);
         Assert.Contains("Pipeline 'example' is not valid: 1 error(s), 2 warning(s).", output);
         Assert.Contains($"[image] File not found: {Path.Combine(AppContext.BaseDirectory, "Example", "missing.png")}.", output);
+        Assert.Equal(255, exitCodeElsewhere);
+        Assert.Contains($"[image] File not found: {Path.Combine(elsewhere, "Example", "input.png")}.", outputElsewhere);
     }
 }

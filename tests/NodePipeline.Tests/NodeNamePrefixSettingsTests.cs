@@ -23,5 +23,7 @@ public class NodeNamePrefixSettingsTests
 
         Assert.Equal("Prefix.OtherNode", NodeNamePrefixSettings.TrimNodeName("Prefix.OtherNode"));
         Assert.Equal("Unknown.Node", NodeNamePrefixSettings.TrimNodeName("Unknown.Node"));
+        NodeNamePrefixSettings.SetNodePrefix("Unknown");
+        Assert.Equal("Node", NodeNamePrefixSettings.TrimNodeName("Unknown.Node"));
     }
 }

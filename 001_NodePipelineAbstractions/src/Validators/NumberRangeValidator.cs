@@ -8,7 +8,7 @@ namespace NodePipeline.Abstractions.Validators;
 /// Bounds are inclusive. With min 1 and max 10, 0 fails with "Value &lt; 1" and 10 passes.
 /// </summary>
 public sealed class NumberRangeValidator<T>(T? min = default, T? max = default) : NodeFieldValidatorBase<T>
-    where T : INumber<T>
+    where T : struct, INumber<T>
 {
     public override NodeFieldValidationResult Validate(INodeField<T> nodeField)
     {

@@ -45,9 +45,9 @@ public class PipelineRegistry
 
         nodeValidationResults = [];
 
-        // The registry key combines the pipeline id and the config name. An existing key returns
-        // false with empty results.
-        var name = $"{pipelineId}-{config.Name}";
+        // The registry key is the pipeline id, the same key Build looks up. An existing key
+        // returns false with empty results.
+        var name = pipelineId;
         if (Contains(name))
             return false;
 
@@ -135,8 +135,7 @@ public class PipelineRegistry
 
     public PipelineExecutor Build(INodeFactory nodeFactory, string pipelineId)
     {
-        // Looks up by the registry key, which TryRegister builds as "pipelineId-configName", not
-        // by the bare pipeline id.
+        // Looks up by the pipeline id, the key TryRegister stores the pipeline under.
         var cached = PipelineRegistryManager.GetPipelineRegistryValue(pipelineId) as CachedPipeline;
 
         if (cached is null)
@@ -151,9 +150,12 @@ public class PipelineRegistry
             var nodeParameters = cached.NodeParameterCache[nodeId];
 
             var node = (nodeFactory.CreateNode(pipelineId, nodeConfig) as INode)!;
-            // Parameters are applied only to nodes whose direct base type is one of the two
-            // generic bases; deeper subclasses are skipped.
-            if (node.GetType().BaseType is Type baseType && baseType.IsGenericType && (baseType.GetGenericTypeDefinition() == typeof(BaseParameterizableNode<>) || baseType.GetGenericTypeDefinition() == typeof(BaseSubgraphNode<,>)))
+            // Parameters are applied to nodes that derive, directly or through intermediate
+            // subclasses, from one of the two generic bases.
+            var baseType = node.GetType().BaseType;
+            while (baseType is not null && !(baseType.IsGenericType && (baseType.GetGenericTypeDefinition() == typeof(BaseParameterizableNode<>) || baseType.GetGenericTypeDefinition() == typeof(BaseSubgraphNode<,>))))
+                baseType = baseType.BaseType;
+            if (baseType is not null)
                 try
                 {
                     nodeFactory.SetNodeParametersValues(pipelineId, node, nodeId, nodeParameters);

@@ -1,5 +1,6 @@
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis.CSharp.Syntax;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -19,14 +20,13 @@ public static class RoslynTestHelpers
         // Select is lazy, so the files are read again each time the sequence is enumerated.
         var sourceTexts = sourceFilepaths.Select(File.ReadAllText);
 
-        var syntaxTrees = sourceTexts.Select(t => CSharpSyntaxTree.ParseText(t));
+        var syntaxTrees = sourceTexts.Select(t => CSharpSyntaxTree.ParseText(t)).ToList();
         var compilation = CSharpCompilation.Create("csharpSymbolCodeGeneratorTests", syntaxTrees);
 
-        // LookupNamespacesAndTypes at position 0 gives the symbols visible at the start of each
-        // tree, and one type can be reported by several trees.
+        // Every type declared in each tree is taken, whatever namespace or type it is declared in.
         var typeSymbols = ( from t in syntaxTrees
                             let semanticModel = compilation.GetSemanticModel(t)
-                            from typeSymbol in semanticModel.LookupNamespacesAndTypes(0)
+                            from typeSymbol in t.GetRoot().DescendantNodes().OfType<BaseTypeDeclarationSyntax>().Select(d => semanticModel.GetDeclaredSymbol(d))
                             where typeSymbol is INamedTypeSymbol
                             select typeSymbol ).OfType<INamedTypeSymbol>();
 
@@ -51,7 +51,7 @@ public static class RoslynTestHelpers
             }
         }
 
-        // This is reached when no top-level or first-level nested type matches the full name.
+        // This is reached when no type declared in the source files matches the full name.
         throw new Exception($"{nameof(GetNamedTypeSymbolFromSource)} was unable to resolve {fullTypeName} from source files.");
     }
 }

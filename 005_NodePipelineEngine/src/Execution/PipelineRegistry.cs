@@ -206,12 +206,20 @@ namespace NodePipeline.Engine.Execution
 
             // to CachedPipeline
             var graph = PipelineGraphBuilder.Build(config);
-            // A cycle makes the order null; the null-forgiving operator stores it without a check.
+            // A cycle makes the order null; such a pipeline fails registration and is not cached.
             var topoOrder = TopologicalSorter.Sort(graph);
+            if (topoOrder is null)
+            {
+                return PipelineRegistrationResult.Failure(
+                    pipelineId: pipelineId,
+                    nodeValidationResults: nodeValidationResults
+                );
+            }
+
             var cached = new CachedPipeline(
                 nodeConfigCache,
                 nodeParameterCache,
-                topoOrder!
+                topoOrder
             );
             // Registering an existing id replaces the earlier cached pipeline.
             _pipelines[pipelineId] = cached;

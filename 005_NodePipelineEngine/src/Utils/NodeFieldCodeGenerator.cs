@@ -22,8 +22,12 @@ namespace NodePipeline.Engine.Utils
             string portName = name == string.Empty ? "成功" : name;
             // 字段變數名需移除中文字與特殊符號，只保留英文與數字
             string fieldVarName = System.Text.RegularExpressions.Regex.Replace(portName, "[^a-zA-Z0-9_]", "");
+            // A name with nothing left after filtering is named from its character codes instead,
+            // e.g. "成功" gives "Port_6210529F", so the property always has an identifier.
+            if (fieldVarName.Length == 0)
+                fieldVarName = "Port_" + string.Concat(portName.Select(c => ((int)c).ToString("X4")));
             // The attribute keeps the unfiltered port name as Id, while the property name below is
-            // filtered; a name of only non-ASCII characters yields an empty property name.
+            // filtered.
             string attr = $"[PortProperties(Id = \"{portName}\", NodeId = \"{nodeId}\", Direction = NodePipeline.Abstractions.Enums.FieldDirection.{direction})]";
 
             // Every generated field is typed NodeField<int>, whatever the port's data type.

@@ -224,7 +224,7 @@ public sealed class GeneratedNodeFactory : INodeFactory
         if(connectionInfo is null || connectionInfo.Connected)
             return;
 
-        if (typeof(T).IsValueType &&
+        if (typeof(T).IsValueType && !disallowNullableOutput &&
             connectionInfo.OutputFieldObj is INodeField<T?> outputField)
         {
             PortConnector.ConnectRuntimeFromNullableStruct(outputField, nodeInput, nodeId, inputKey,

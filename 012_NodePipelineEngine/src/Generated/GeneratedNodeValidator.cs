@@ -112,7 +112,7 @@ namespace NodePipeline.Engine.Generated
                 inputPortValidationResults[generatedName] = new();
                 var inputPortExists = nodePortConnections.TryGetValue(GetNodeInputKey(nodeId, inputPort.Name), out var inputSource);
 
-                if (inputPort.Required && !inputPortExists)
+                if (inputPort.Required && (!inputPortExists || inputSource is null))
                 {
                     inputPortValidationResults[generatedName].Add(new NodeFieldValidationResult(
                         ValidationResult.Error,

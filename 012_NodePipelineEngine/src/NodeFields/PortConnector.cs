@@ -62,8 +62,7 @@ public static class PortConnector
     }
     
     /// <summary>
-    /// The target's setter writes to the target itself rather than to the source, so a write on the
-    /// target side never reaches the source field.
+    /// As in ConnectRuntime, a write on the target side goes into the source field.
     /// </summary>
     public static void ConnectRuntimeToNullableStruct<T>(
         INodeField<T> from,
@@ -71,7 +70,7 @@ public static class PortConnector
     {
         to.BindRuntime(
             getter: () => from.Value,
-            setter: v => to.Value = v
+            setter: v => from.Value = v!.Value
         );
     }
     
@@ -81,7 +80,7 @@ public static class PortConnector
     {
         to.BindRuntime(
             getter: () => from.Value,
-            setter: v => to.Value = v
+            setter: v => from.Value = v
         );
     }
     
@@ -99,7 +98,7 @@ public static class PortConnector
     {
         to.BindRuntime(
             getter: () => GetValueFromNullableStruct(from.Value, currentNodeId, inputPortName, sourceNodeId, outputPortName),
-            setter: v => to.Value = v
+            setter: v => from.Value = v
         );
     }
     
@@ -113,7 +112,7 @@ public static class PortConnector
     {
         to.BindRuntime(
             getter: () => GetValueFromNullableClass(from.Value, currentNodeId, inputPortName, sourceNodeId, outputPortName),
-            setter: v => to.Value = v
+            setter: v => from.Value = v
         );
     }
     

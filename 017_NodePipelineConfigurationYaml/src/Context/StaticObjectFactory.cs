@@ -172,7 +172,7 @@ internal class StaticObjectFactory : YamlDotNet.Serialization.ObjectFactories.St
             return true;
         if (type == typeof(IEnumerable<YamlEditorPipelineConfig>))
             return true;
-        if (type == typeof(List<YamlEditorNodeConfig>))
+        if (type == typeof(List<List<YamlEditorNodeConfig>>))
             return true;
         if (type == typeof(List<YamlEditorNodeConfig>))
             return true;
@@ -210,9 +210,11 @@ internal class StaticObjectFactory : YamlDotNet.Serialization.ObjectFactories.St
     /// </summary>
     public override System.Type GetKeyType(System.Type type) {
         if (type == typeof(Dictionary<string, YamlEditorPipelineConfig>))
-            return typeof(YamlEditorPipelineConfig);
+            return typeof(string);
+        if (type == typeof(Dictionary<string, List<YamlEditorNodeConfig>>))
+            return typeof(string);
         if (type == typeof(Dictionary<string, YamlEditorNodeConfig>))
-            return typeof(YamlEditorNodeConfig);
+            return typeof(string);
         if (type == typeof(Dictionary<string, YamlEditorParameterConfig>))
             return typeof(string);
         if (type == typeof(Dictionary<string, YamlEditorInputPort>))

@@ -11,9 +11,10 @@ internal class YamlEditorNodeConfig
     public string? Description { get; set; }
 
     /// <summary>
-    /// Empty defaults let the converter iterate without null checks when a section is missing.
+    /// Empty defaults let the converter iterate without null checks when a section is missing or
+    /// has no value.
     /// </summary>
-    public Dictionary<string, YamlEditorParameterConfig> Parameters { get; set; } = [];
-    public Dictionary<string, YamlEditorInputPort> Inputs { get; set; } = [];
-    public Dictionary<string, YamlEditorOutputPort> Outputs { get; set; } = [];
+    public Dictionary<string, YamlEditorParameterConfig> Parameters { get; set => field = value ?? []; } = [];
+    public Dictionary<string, YamlEditorInputPort> Inputs { get; set => field = value ?? []; } = [];
+    public Dictionary<string, YamlEditorOutputPort> Outputs { get; set => field = value ?? []; } = [];
 }

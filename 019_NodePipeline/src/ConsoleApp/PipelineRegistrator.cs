@@ -114,7 +114,7 @@ public class PipelineRegistrator
                     
                     foreach (var paramWarning in paramWarnings.OrderBy(q => q.Key))
                     {
-                        foreach (var validationResult in paramWarning.Value)
+                        foreach (var validationResult in paramWarning.Value.Where(x => x.Result == ValidationResult.HasWarnings))
                         {
                             Console.WriteLine($"\t\t[WARN] {paramWarning.Key}: {validationResult.ErrorMessage}");
                         }
@@ -129,7 +129,7 @@ public class PipelineRegistrator
                     
                     foreach (var portWarning in portWarnings.OrderBy(q => q.Key))
                     {
-                        foreach (var validationResult in portWarning.Value)
+                        foreach (var validationResult in portWarning.Value.Where(x => x.Result == ValidationResult.HasWarnings))
                         {
                             Console.WriteLine($"\t\t[WARN] {portWarning.Key}: {validationResult.ErrorMessage}");
                         }

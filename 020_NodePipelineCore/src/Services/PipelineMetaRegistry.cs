@@ -152,7 +152,8 @@ internal static class PipelineMetaRegistry
                     m.Name == nameof(JsonSerializer.Deserialize) &&
                     m.IsGenericMethodDefinition &&
                     m.GetParameters().Length == 2 &&
-                    m.GetParameters()[0].ParameterType == typeof(string));
+                    m.GetParameters()[0].ParameterType == typeof(string) &&
+                    m.GetParameters()[1].ParameterType == typeof(JsonSerializerOptions));
 
         var deserializeGeneric = deserializeMethod.MakeGenericMethod(type);
 

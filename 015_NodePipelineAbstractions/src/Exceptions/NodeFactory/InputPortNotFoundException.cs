@@ -9,7 +9,7 @@ public class InputPortNotFoundException
     string portName,
     string nodeId,
     string nodeType
-) : PipelineException(pipelineId, nameof(InputPortHasNoRequiredConnectionException))
+) : PipelineException(pipelineId, nameof(InputPortNotFoundException))
 {
     public string PortName { get; } = portName;
     public string NodeId   { get; } = nodeId;

@@ -4,7 +4,7 @@ namespace NodePipeline.Abstractions.Exceptions.NodeFactory;
 /// Raised when a node of the given type cannot be created without a factory.
 /// </summary>
 public class NodeCanNotBeInitializedWithoutFactoryException(string pipelineId, string nodeType, string nodeId)
-    : PipelineException(pipelineId, nameof(NodeWasNotInitializedException))
+    : PipelineException(pipelineId, nameof(NodeCanNotBeInitializedWithoutFactoryException))
 {
     public string NodeType { get; } = nodeType;
     public string NodeId   { get; } = nodeId;

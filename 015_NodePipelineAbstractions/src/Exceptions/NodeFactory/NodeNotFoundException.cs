@@ -4,7 +4,7 @@ namespace NodePipeline.Abstractions.Exceptions.NodeFactory;
 /// Raised when a node id cannot be found in the pipeline.
 /// </summary>
 public class NodeNotFoundException(string pipelineId, string nodeType, string nodeId)
-    : PipelineException(pipelineId, nameof(NodeWasNotInitializedException))
+    : PipelineException(pipelineId, nameof(NodeNotFoundException))
 {
     public string NodeType { get; } = nodeType;
     public string NodeId   { get; } = nodeId;

@@ -4,7 +4,7 @@ namespace NodePipeline.Abstractions.Exceptions.NodeFactory;
 /// Not tied to a pipeline, so it derives from Exception and carries only the node type.
 /// </summary>
 public class NodeTypeNotFoundException(string nodeType)
-    : Exception(nameof(NodeWasNotInitializedException))
+    : Exception(nameof(NodeTypeNotFoundException))
 {
     public string NodeType { get; } = nodeType;
 }

@@ -13,7 +13,7 @@ public class NonNullableInputRestrictsConnectionToNullableOutputException : Pipe
         string inputPortName,
         string outputPortName,
         string outputPortNodeId
-    ) : base(pipelineId, nameof(NodeParameterNotFoundException))
+    ) : base(pipelineId, nameof(NonNullableInputRestrictsConnectionToNullableOutputException))
     {
         InputPortName    = inputPortName;
         NodeType         = nodeType;

@@ -13,7 +13,7 @@ public class PortsTypeMismatchException
     string outputPortName,
     string outputPortNodeType,
     string outputPortNodeId
-) : PipelineException(pipelineId, nameof(NodeWasNotInitializedException))
+) : PipelineException(pipelineId, nameof(PortsTypeMismatchException))
 {
     public string InputPortName      { get; } = inputPortName;
     public string NodeType           { get; } = nodeType;

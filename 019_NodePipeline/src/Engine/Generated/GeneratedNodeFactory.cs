@@ -747,9 +747,10 @@ public sealed class GeneratedNodeFactory : INodeFactory
         // already succeeded.
         if (connectionInfo is null || connectionInfo.Connected) return;
 
-        // A Nullable<T> source into a T input is connected at run time; the node and port ids are
-        // handed over so a null arriving later can be reported against this connection.
-        if (typeof(T).IsValueType && connectionInfo.OutputFieldObj is INodeField<T?> fromNValOpt)
+        // A Nullable<T> source into a T input is connected at run time, unless disallowNullableOutput
+        // is set; the node and port ids are handed over so a null arriving later can be reported
+        // against this connection.
+        if (typeof(T).IsValueType && !disallowNullableOutput && connectionInfo.OutputFieldObj is INodeField<T?> fromNValOpt)
         {
             PortConnector.ConnectRuntimeFromNullableStruct(fromNValOpt, nodeInput!, nodeId, inputKey, connectionInfo.FromNodeId, connectionInfo.FromPortName);
             return;

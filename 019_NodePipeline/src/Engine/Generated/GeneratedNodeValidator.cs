@@ -315,9 +315,9 @@ namespace NodePipeline.Engine.Generated
         string key = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, nodeInputPort.Name, nodeInputPort.Input ? FieldDirection.Input : FieldDirection.Output);
         inputPortValidationResults[key] = new List<NodeFieldValidationResult>();
         bool flag = nodePortConnections.TryGetValue(GetNodeInputKey(nodeId, nodeInputPort.Name), out InputSource connection);
-        // A required port with no entry in the connection map is an error. An optional unconnected
-        // port gets an empty list and leaves the result unchanged.
-        if (nodeInputPort.Required && !flag)
+        // A required port with no entry, or a null entry, in the connection map is an error. An
+        // optional unconnected port gets an empty list and leaves the result unchanged.
+        if (nodeInputPort.Required && (!flag || connection == null))
         {
           inputPortValidationResults[key].Add(new NodeFieldValidationResult(ValidationResult.Error, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.RequiredInputPortHasNoConnectionError", cultureInfo, nodeInputPort.Name, nodeId)));
           UpdateValidationResult(ValidationResult.Error, ref nodePortResult);

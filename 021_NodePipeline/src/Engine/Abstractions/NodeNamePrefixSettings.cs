@@ -38,6 +38,7 @@ namespace NodePipeline.Engine.Abstractions
             // Normalizes to the form "Ns.Sub." so a match always ends on a namespace boundary,
             // e.g. "global::Acme.Nodes" and "Acme.Nodes." both store "Acme.Nodes.".
             PrefixesCache.Add(TrimPrefix(prefix, "global::").TrimEnd('.') + ".");
+            NodeNameCache.Clear();
         }
 
         /// <summary>
@@ -64,8 +65,7 @@ namespace NodePipeline.Engine.Abstractions
             if (string.IsNullOrEmpty(nodeName))
                 return nodeName;
             
-            // Results are cached per input name, so prefixes added after a name was first trimmed
-            // do not affect that name.
+            // Results are cached per input name until another prefix is registered.
             if (NodeNameCache.TryGetValue(nodeName, out var trimmedName))
                 return trimmedName;
             

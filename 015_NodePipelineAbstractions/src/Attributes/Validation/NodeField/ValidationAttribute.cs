@@ -20,9 +20,6 @@ public class ValidationAttribute<T> : ValidationAttributeBase
 
     public override ValidationResult Validate(object value)
     {
-        // The first result is cached, so later calls return it even when passed a different value.
-        if (_validationResult != null) return _validationResult.Result;
-
         // A value that is not an INodeField<T> counts as an error and is not cached.
         if (value is not INodeField<T> nodeField) return ValidationResult.HasErrors;
 
@@ -31,7 +28,7 @@ public class ValidationAttribute<T> : ValidationAttributeBase
     }
 
     /// <summary>
-    /// Stays empty until a validation has run and cached a result.
+    /// Stays empty until a validation has run; then holds the message of the last result.
     /// </summary>
     public override string ErrorMessage => _validationResult?.ErrorMessage ?? string.Empty;
 }

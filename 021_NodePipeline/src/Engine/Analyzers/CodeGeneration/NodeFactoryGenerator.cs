@@ -674,9 +674,8 @@ internal static class NodeFactoryGenerator
                     codeBuilder.Append($"return {SymbolDisplay.FormatLiteral(s, true)};");
                     break;
                 case char c:
-                    // Char values are emitted without escaping, so only characters that are valid
-                    // inside '...' as they stand produce compilable output.
-                    codeBuilder.Append($"return '{c}';");
+                    // FormatLiteral escapes the char as well, so a quote or a backslash compiles.
+                    codeBuilder.Append($"return {SymbolDisplay.FormatLiteral(c, true)};");
                     break;
                 case bool b:
                     codeBuilder.Append($"return {b.ToString().ToLowerInvariant()};");

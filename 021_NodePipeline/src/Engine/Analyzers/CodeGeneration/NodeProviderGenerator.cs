@@ -509,9 +509,9 @@ internal static class NodeValidatorGenerator
         // each port by its field code.
         sb.AppendLine("            inputPortValidationResults[code] = [];");
         sb.AppendLine("            var hasConnection = nodePortConnections.TryGetValue(GetNodeInputKey(nodeId, inputPort.Name), out var connection);");
-        // A required port without a connection is an error, and the remaining connection checks
-        // are skipped for it.
-        sb.AppendLine("            if (inputPort.Required && !hasConnection)");
+        // A required port without a connection, or with a null source, is an error, and the
+        // remaining connection checks are skipped for it.
+        sb.AppendLine("            if (inputPort.Required && (!hasConnection || connection == null))");
         sb.AppendLine("            {");
         sb.AppendLine("                inputPortValidationResults[code].Add(new NodeFieldValidationResult(ValidationResult.HasErrors,");
         sb.AppendLine("                    PipelineLocalizationProvider.GetLocalizedString(Constants.ValidationResults.ErrorMessages.RequiredInputPortHasNoConnectionError, cultureInfo, inputPort.Name, nodeId)));");

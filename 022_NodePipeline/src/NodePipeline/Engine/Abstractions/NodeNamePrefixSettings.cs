@@ -25,6 +25,7 @@ namespace NodePipeline.Engine.Abstractions
                 return;
 
             PrefixesCache.Add(TrimPrefix(prefix, "global::").TrimEnd('.') + ".");
+            NodeNameCache.Clear();
         }
 
         public static void SetNodePrefixes(IEnumerable<string> prefixes)

@@ -104,7 +104,7 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                     foreach (var type in ns.GetTypeMembers())
                         yield return type;
 
-                    foreach (var type in GetNestedTypes(ns))
+                    foreach (var type in ns.GetTypeMembers().SelectMany(t => GetNestedTypes(t)))
                         yield return type;
                 }
             }
