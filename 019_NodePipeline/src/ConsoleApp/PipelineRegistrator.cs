@@ -96,15 +96,12 @@ public class PipelineRegistrator
                 // console's original color, and only the [WARN] lines print in yellow.
                 Console.ForegroundColor = previousForegroundColor;
                     
-                // Only parameters with at least one warning result are kept, so a node with no
-                // warnings in its parameters gets no "Parameters:" header.
-                var paramWarnings = node.Value.ParameterResults
-                    .Where(q => q.Value.Any(x => x.Result == ValidationResult.HasWarnings))
-                    .ToDictionary();
+                // Only parameters with at least one warning result are kept, each with its warning
+                // results alone, so a node with no warnings in its parameters gets no "Parameters:"
+                // header.
+                var paramWarnings = registrationResult.WarningParameters[node.Key];
 
-                var portWarnings = node.Value.PortResults
-                    .Where(q => q.Value.Any(x => x.Result == ValidationResult.HasWarnings))
-                    .ToDictionary();
+                var portWarnings = registrationResult.WarningPorts[node.Key];
                     
                 if (paramWarnings.Count > 0)
                 {
@@ -114,7 +111,7 @@ public class PipelineRegistrator
                     
                     foreach (var paramWarning in paramWarnings.OrderBy(q => q.Key))
                     {
-                        foreach (var validationResult in paramWarning.Value.Where(x => x.Result == ValidationResult.HasWarnings))
+                        foreach (var validationResult in paramWarning.Value)
                         {
                             Console.WriteLine($"\t\t[WARN] {paramWarning.Key}: {validationResult.ErrorMessage}");
                         }
@@ -129,7 +126,7 @@ public class PipelineRegistrator
                     
                     foreach (var portWarning in portWarnings.OrderBy(q => q.Key))
                     {
-                        foreach (var validationResult in portWarning.Value.Where(x => x.Result == ValidationResult.HasWarnings))
+                        foreach (var validationResult in portWarning.Value)
                         {
                             Console.WriteLine($"\t\t[WARN] {portWarning.Key}: {validationResult.ErrorMessage}");
                         }
