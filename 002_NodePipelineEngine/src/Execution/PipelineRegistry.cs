@@ -47,16 +47,13 @@ public class PipelineRegistry
 
         // The registry key is the pipeline id, the same key Build looks up. An existing key
         // returns false with empty results.
-        var name = pipelineId;
-        if (Contains(name))
+        if (Contains(pipelineId))
             return false;
-
-        var nodeService = nodeFactory;
 
         // Strict node ID checking: ensure no duplicate node IDs
         nodeValidationResults = nodeValidator.ValidateAllNodes(
             pipelineId: pipelineId,
-            nodeFactory: nodeService,
+            nodeFactory: nodeFactory,
             nodes: config.Nodes,
             pipelineReferences: new Dictionary<string, object?>(),
             treatWarningsAsErrors: treatWarningsAsErrors,
@@ -68,9 +65,9 @@ public class PipelineRegistry
 
         // Throws on the first duplicate found, so the exception names one id even if several are
         // duplicated.
-        foreach (var dupNodeId in config.Nodes.Where(n => nodeValidationResults[n.NodeId].Errors.Any(w => w.Code == EngineNodeIdsDuplicate)))
+        foreach (var duplicateNode in config.Nodes.Where(n => nodeValidationResults[n.NodeId].Errors.Any(w => w.Code == EngineNodeIdsDuplicate)))
         {
-            throw new DuplicateNodeIdsException("The pipeline contains duplicate node IDs that violate strict ID checking", dupNodeId.NodeId);
+            throw new DuplicateNodeIdsException("The pipeline contains duplicate node IDs that violate strict ID checking", duplicateNode.NodeId);
         }
 
         if (nodeValidationResults.Any(v => v.Value.HasErrors))
@@ -102,10 +99,10 @@ public class PipelineRegistry
                 .ToDictionary(p => p.Key, p => p.Value) ?? [];
         }
 
-        var _cached = new CachedPipeline(nodeConfigCache, nodeParameterCache, order);
+        var cached = new CachedPipeline(nodeConfigCache, nodeParameterCache, order);
 
         // Guards against a concurrent registration of the same name after the Contains check.
-        if (!PipelineRegistryManager.TryAdd(name, _cached))
+        if (!PipelineRegistryManager.TryAdd(pipelineId, cached))
             return false;
 
         return true;
@@ -124,7 +121,7 @@ public class PipelineRegistry
 
         // Success needs both a completed registration and no node errors. The connector graph is
         // built from the config even when registration fails.
-        return new PipelineRegistrationResult(isRegistered  && !nodeValidationResults.Any(irov => irov.Value.HasErrors), nodeValidationResults, PipelineDefinitionBuilder.GetConnectorIdGraph(config));
+        return new PipelineRegistrationResult(isRegistered  && !nodeValidationResults.Any(v => v.Value.HasErrors), nodeValidationResults, PipelineDefinitionBuilder.GetConnectorIdGraph(config));
     }
 
     public bool Remove(string name) => PipelineRegistryManager.TryRemove(name, out _);
@@ -145,11 +142,11 @@ public class PipelineRegistry
         var executor = new PipelineExecutor();
         foreach (var nodeId in cached.TopologicalOrder)
         {
-            // 1. create node
+            // create node
             var nodeConfig = cached.NodeConfigCache[nodeId];
             var nodeParameters = cached.NodeParameterCache[nodeId];
 
-            var node = (nodeFactory.CreateNode(pipelineId, nodeConfig) as INode)!;
+            var node = nodeFactory.CreateNode(pipelineId, nodeConfig);
             // Parameters are applied to nodes that derive, directly or through intermediate
             // subclasses, from one of the two generic bases.
             var baseType = node.GetType().BaseType;
@@ -169,11 +166,11 @@ public class PipelineRegistry
             // earlier in the topological order.
             nodes[nodeId] = node;
 
-            // 2. connect ports
+            // connect ports
             nodeFactory.ConnectPorts(pipelineId, node, nodeId, nodeConfig.Inputs ?? [], nodes);
         }
 
-        // 4. execute steps
+        // execute steps
         foreach (var nodeId in cached.TopologicalOrder)
         {
             if (!nodes.TryGetValue(nodeId, out var node))
