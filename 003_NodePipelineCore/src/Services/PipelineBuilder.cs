@@ -45,11 +45,11 @@ public static class PipelineBuilder
     {
         Dictionary<string, List<string>> graph = Graph(config);
 
-        foreach (NodeConfig nodeId in config.Nodes)
+        foreach (NodeConfig nodeConfig in config.Nodes)
         {
-            INode node = NodeRegistry.Create(nodeId);
-            nodeMap[nodeId.Id] = node;
-            nodeId.Inputs ??= [];
+            INode node = NodeRegistry.Create(nodeConfig);
+            nodeMap[nodeConfig.Id] = node;
+            nodeConfig.Inputs ??= [];
         }
 
         List<string> sorted = TopologicalSorter.Sort(graph);

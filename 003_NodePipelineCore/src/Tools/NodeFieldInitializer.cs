@@ -24,7 +24,7 @@ public static partial class NodeFieldInitializer
             fieldType.GetProperty(nameof(INodeField<object>.Name))?.SetValue(field, meta.Attribute.Name);
             // A null node id is replaced by a fixed fallback, so the code is still built from the
             // attribute name.
-            fieldType.GetProperty(nameof(INodeField<object>.Code))?.SetValue(field, $"{_brac}{nodeId ?? _emp}{_poin}{meta.Attribute.Name}{_brak}");
+            fieldType.GetProperty(nameof(INodeField<object>.Code))?.SetValue(field, $"{_codePrefix}{nodeId ?? _nodeIdFallback}{_codeSeparator}{meta.Attribute.Name}{_codeSuffix}");
         }
     }
 }

@@ -61,12 +61,12 @@ internal static class StringHelper
 
         foreach (char c in name)
         {
-            IfAdd();
+            AddIfWordEnds();
             if (char.IsWhiteSpace(c) || c is '-' or '_') continue;
             _ = currentWord.Append(c);
             continue;
 
-            void IfAdd()
+            void AddIfWordEnds()
             {
                 if (char.IsWhiteSpace(c) || c is '-' or '_')
                 {
