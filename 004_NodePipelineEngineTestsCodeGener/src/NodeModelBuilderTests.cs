@@ -19,10 +19,10 @@ public class NodeModelBuilderTests
         var node = ((Func<object>)(() =>
         {
             var builder = new NodeModelBuilder(typeof(OneParameterNode));
-            var node = builder.BuildType();
+            var nodeType = builder.BuildType();
             // The built type must expose a public constructor that takes exactly one NodePosition,
             // otherwise the null-forgiving access throws NullReferenceException.
-            var instance = node.GetConstructor([typeof(NodePosition)])!
+            var instance = nodeType.GetConstructor([typeof(NodePosition)])!
                 .Invoke([GenericUtils.DefaultPosition]);
             return instance ?? throw new InvalidOperationException("Node instance could not be created.");
         }))();
