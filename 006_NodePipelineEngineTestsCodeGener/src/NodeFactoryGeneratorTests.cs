@@ -205,13 +205,10 @@ public class NodeFactoryGeneratorTests
         Assert.NotEqual(-1, setMethodHeaderIndex);
         Assert.NotEqual(-1, getMethodLineIndex);
 
-        var setMethodIndexStart = setMethodHeaderIndex;
-        var getMethodIndexStart = getMethodLineIndex;
-        
         // Each substring runs to the end of the output, so a later method can satisfy an assert
         // meant for this one.
-        var setMethod = result.Substring(setMethodIndexStart);
-        var getMethod = result.Substring(getMethodIndexStart);
+        var setMethod = result.Substring(setMethodHeaderIndex);
+        var getMethod = result.Substring(getMethodLineIndex);
         
         // Only properties marked NodeField count, so a property without the attribute must not
         // show up in the generated initializer.

@@ -16,20 +16,20 @@ public class NodeModelBuilderTests
     public void ModelContainsNode()
     {
         // Arrange
-        var symbols = RoslynTestHelpers.GetNamedTypeSymbolFromSource("NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.OneInputPortSimpleNode", "MockNodes");
+        var namedTypeSymbol = RoslynTestHelpers.GetNamedTypeSymbolFromSource("NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.OneInputPortSimpleNode", "MockNodes");
         
-        var role = new SyntaxWalker();
+        var syntaxWalker = new SyntaxWalker();
         // The builder takes the short name and the display name; the asserts check that both come
         // back unchanged.
-        var model = new NodeModelSchemaBuilder(role, symbols.Name, symbols.ToString());
+        var builder = new NodeModelSchemaBuilder(syntaxWalker, namedTypeSymbol.Name, namedTypeSymbol.ToString());
         
         // Act
-        var info = model.Build();
+        var info = builder.Build();
 
         // Assert
         Assert.NotNull(info);
-        Assert.Equal(symbols.Name, info.NodeName);
-        Assert.Equal(symbols.ToString(), info.NodeFullName);
+        Assert.Equal(namedTypeSymbol.Name, info.NodeName);
+        Assert.Equal(namedTypeSymbol.ToString(), info.NodeFullName);
     }
     
     /// <summary>
@@ -39,17 +39,17 @@ public class NodeModelBuilderTests
     public void ModelContainsNodeWithoutParameterlessConstructor()
     {
         // Arrange
-        var symbols = RoslynTestHelpers.GetNamedTypeSymbolFromSource("NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.NodeWithoutParameterlessConstructor", "MockNodes");
+        var namedTypeSymbol = RoslynTestHelpers.GetNamedTypeSymbolFromSource("NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes.NodeWithoutParameterlessConstructor", "MockNodes");
         
-        var role = new SyntaxWalker();
-        var model = new NodeModelSchemaBuilder(role, symbols.Name, symbols.ToString());
+        var syntaxWalker = new SyntaxWalker();
+        var builder = new NodeModelSchemaBuilder(syntaxWalker, namedTypeSymbol.Name, namedTypeSymbol.ToString());
         
         // Act
-        var info = model.Build();
+        var info = builder.Build();
 
         // Assert
         Assert.NotNull(info);
-        Assert.Equal(symbols.Name, info.NodeName);
-        Assert.Equal(symbols.ToString(), info.NodeFullName);
+        Assert.Equal(namedTypeSymbol.Name, info.NodeName);
+        Assert.Equal(namedTypeSymbol.ToString(), info.NodeFullName);
     }
 }

@@ -188,14 +188,14 @@ public class NodeValidatorGeneratorTests
         
         // This substring reaches the end of the output, so the DoesNotContain checks below also
         // scan everything generated after it.
-        var method = result.Substring(result.IndexOf("private static nodeValidationResult ValidateOneParameterNodeModel"));
-        var method2 = result.Substring(result.IndexOf("private static nodeValidationResult ValidateThreeParameterNodeModel"));
+        var oneParameterNodeMethod = result.Substring(result.IndexOf("private static nodeValidationResult ValidateOneParameterNodeModel"));
+        var threeParameterNodeMethod = result.Substring(result.IndexOf("private static nodeValidationResult ValidateThreeParameterNodeModel"));
         
         // Assert 
-        Assert.Contains($"if (!CheckRequiredNodeParameter(\"Parameter\"", method);
-        Assert.Contains($"if (!CheckRequiredNodeParameter(\"Parameter2\"", method2);
-        Assert.DoesNotContain($"if (!CheckRequiredNodeParameter(\"Parameter1\"", method2);
-        Assert.DoesNotContain($"if (!CheckRequiredNodeParameter(\"Parameter3\"", method2);
+        Assert.Contains($"if (!CheckRequiredNodeParameter(\"Parameter\"", oneParameterNodeMethod);
+        Assert.Contains($"if (!CheckRequiredNodeParameter(\"Parameter2\"", threeParameterNodeMethod);
+        Assert.DoesNotContain($"if (!CheckRequiredNodeParameter(\"Parameter1\"", threeParameterNodeMethod);
+        Assert.DoesNotContain($"if (!CheckRequiredNodeParameter(\"Parameter3\"", threeParameterNodeMethod);
     }
     
     /// <summary>

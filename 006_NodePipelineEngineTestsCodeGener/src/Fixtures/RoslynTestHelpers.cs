@@ -16,22 +16,20 @@ public static class RoslynTestHelpers
         // layout.
         var sourceFiles = Directory.GetFiles(Path.Combine(Assembly.GetExecutingAssembly().Location, $"../../../../{sourceFilesDirectory}"), "*.cs");
         
-        var syntaxTree = sourceFiles.Select(path => 
+        var syntaxTrees = sourceFiles.Select(path => 
             CSharpSyntaxTree.ParseText(
                 File.ReadAllText(path), 
                 new CSharpParseOptions(LanguageVersion.CSharp12), 
                 path));
 
         var compilation = CSharpCompilation.Create("Test",
-            syntaxTree,
+            syntaxTrees,
             [MetadataReference.CreateFromFile(typeof(RoslynTestHelpers).Assembly.Location)],
             new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
         
-        var typeSymbol = compilation
+        return compilation
             .GetSymbolsWithName(fullTypeName.Substring(fullTypeName.LastIndexOf('.') + 1))
             .OfType<INamedTypeSymbol>()
             .Single(x => x.ToDisplayString() == fullTypeName);
-
-        return typeSymbol;
     }
 }
