@@ -53,14 +53,14 @@ public sealed class GeneratedNodeFactory : INodeFactory
         Dictionary<string, IEnumerable<string>> nodeList)
     {
         var result = new Dictionary<NodePortKey, NodePortInfo>();
-        foreach (var t in nodeTypes)
+        foreach (var nodeType in nodeTypes)
         {
-            if (nodeList.TryGetValue(t, out var value))
+            if (nodeList.TryGetValue(nodeType, out var nodeIds))
             {
-                foreach (var n in value)
+                foreach (var nodeId in nodeIds)
                 {
-                    var np = GetNodePorts(pipelineId, t, n);
-                    foreach (var info in np)
+                    var nodePorts = GetNodePorts(pipelineId, nodeType, nodeId);
+                    foreach (var info in nodePorts)
                         result.Add(info.Key, info.Value);
                 }
             }
@@ -150,9 +150,7 @@ public sealed class GeneratedNodeFactory : INodeFactory
 
         if (outFieldObj is INodeField<T> outField && nodeInput is not null)
         {
-            var toField = nodeInput;
-
-            PortConnector.ConnectStatic(outField, toField);
+            PortConnector.ConnectStatic(outField, nodeInput);
             return new PortConnectionInfo(true, outFieldObj, fromPortName, fromNodeType, fromNodeId);
         }
 
@@ -276,8 +274,7 @@ public sealed class GeneratedNodeFactory : INodeFactory
 
     if (connection.OutputFieldObj is INodeField<T> outClass2 && nodeInput is not null)
     {
-        var inClass = nodeInput!;
-        PortConnector.ConnectRuntimeBothNullable(outClass2, inClass);
+        PortConnector.ConnectRuntimeBothNullable(outClass2, nodeInput!);
         return;
     }
 
@@ -298,8 +295,7 @@ public sealed class GeneratedNodeFactory : INodeFactory
 
     if (connection.OutputFieldObj is INodeField<T> outClass3 && nodeInput is not null)
     {
-        var inClass = nodeInput!;
-        PortConnector.ConnectRuntimeToNullableClass(outClass3, inClass);
+        PortConnector.ConnectRuntimeToNullableClass(outClass3, nodeInput!);
         return;
     }
     throw new PortsTypeMismatchException(pipelineId, inputKey, nodeType, nodeId, connection.FromPortName!, connection.FromNodeType!, connection.FromNodeId!);

@@ -95,9 +95,9 @@ namespace NodePipeline.Engine.Generated
             if (NodeFieldValidators.TryGetValue(
                     validatorType,
                     out INodeFieldValidator? nodeFieldValidator)
-                && nodeFieldValidator is INodeFieldValidator<T> t)
+                && nodeFieldValidator is INodeFieldValidator<T> genericValidator)
             {
-                return t;
+                return genericValidator;
             }
 
             // FullName can be null for some types, such as open generic parameters, so the short
@@ -115,7 +115,7 @@ namespace NodePipeline.Engine.Generated
             out Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults,
             CultureInfo cultureInfo)
         {
-            ValidationResult parametersValidationResult = ValidationResult.Success;
+            ValidationResult portsValidationResult = ValidationResult.Success;
 
             inputPortValidationResults = new Dictionary<string, List<NodeFieldValidationResult>>();
 
@@ -147,7 +147,7 @@ namespace NodePipeline.Engine.Generated
                                 inputPort.Name,
                                 nodeId)));
 
-                    UpdateValidationResult(ValidationResult.Error, ref parametersValidationResult);
+                    UpdateValidationResult(ValidationResult.Error, ref portsValidationResult);
                 }
                 else if (portExists && nodeConnection != null)
                 {
@@ -160,11 +160,11 @@ namespace NodePipeline.Engine.Generated
 
                     inputPortValidationResults[fieldCode].Add(inputPortValidationResult);
 
-                    UpdateValidationResult(inputPortValidationResult.Result, ref parametersValidationResult);
+                    UpdateValidationResult(inputPortValidationResult.Result, ref portsValidationResult);
                 }
             }
 
-            return parametersValidationResult;
+            return portsValidationResult;
         }
 
         private NodeFieldValidationResult ValidateInputPort(
@@ -179,7 +179,7 @@ namespace NodePipeline.Engine.Generated
             // rather than an exception.
             bool hasConnection = ports.TryGetValue(
                 new NodePortKey(connection.NodeId, connection.OutputName, false),
-                out NodePortInfo? targetPort);
+                out NodePortInfo? outputPort);
 
             if (!hasConnection)
             {
@@ -194,9 +194,9 @@ namespace NodePipeline.Engine.Generated
                         nodeId));
             }
 
-            // The earlier lookup succeeded, so targetPort is non-null here. Types must match
+            // The earlier lookup succeeded, so outputPort is non-null here. Types must match
             // exactly; no conversion between compatible types is allowed.
-            if (inputPort.Type != targetPort!.Type)
+            if (inputPort.Type != outputPort!.Type)
             {
                 return new NodeFieldValidationResult(
                     ValidationResult.Error,
@@ -208,17 +208,17 @@ namespace NodePipeline.Engine.Generated
                         inputPort.Type,
                         connection.OutputName,
                         connection.NodeId,
-                        targetPort.Type));
+                        outputPort.Type));
             }
 
             // Only a nullable output feeding a non-nullable input gives a warning. A non-nullable
             // output feeding a nullable input falls to the default case and succeeds.
             switch (inputPort.IsNullable)
             {
-                case var isNullable when isNullable == targetPort.IsNullable:
+                case var isNullable when isNullable == outputPort.IsNullable:
                     return SuccessNodeFieldValidationResult();
 
-                case false when targetPort.IsNullable:
+                case false when outputPort.IsNullable:
                     return new NodeFieldValidationResult(
                         ValidationResult.Warning,
                         PipelineLocalizationProvider.GetLocalizedString(
@@ -229,7 +229,7 @@ namespace NodePipeline.Engine.Generated
                             inputPort.Type,
                             connection.OutputName,
                             connection.NodeId,
-                            targetPort.Type));
+                            outputPort.Type));
 
                 default:
                     return SuccessNodeFieldValidationResult();
