@@ -71,7 +71,7 @@ public static class NodeRegistry
             }
         }
 
-        // ✅ 注册完成后预加载字段元数据（只做一次反射）
+        // 注册完成后预加载字段元数据（只做一次反射）
         PipelineMetaRegistry.Preload(registeredTypes);
     }
 
@@ -89,12 +89,12 @@ public static class NodeRegistry
     /// </summary>
     private static string GetNodeName(Type type, string? trimPrefix)
     {
-        // 1. 先看有没有 NodeName 特性
+        // 先看有没有 NodeName 特性
         var attr = type.GetCustomAttribute<NodeNameAttribute>();
         if (attr != null)
             return attr.Name;
 
-        // 2. 没有特性 → 自动生成
+        // 没有特性 → 自动生成
         var typeName = type.Name.TrimEnd("Node");
 
         if (string.IsNullOrEmpty(trimPrefix))

@@ -45,19 +45,18 @@ internal static class PipelineMetaRegistry
         {
             throw new InvalidOperationException("Cannot determine value type for " + from.GetType().Name);
         }
-        var type = valueType;
 
-        if (!_portConnections.TryGetValue(type, out var value))
+        if (!_portConnections.TryGetValue(valueType, out var connector))
         {
             var method = typeof(PipelineMetaRegistry)
                 .GetMethod("ConnectTyped", BindingFlags.Static | BindingFlags.NonPublic)!
-                .MakeGenericMethod(type);
+                .MakeGenericMethod(valueType);
 
-            value = (Action<object, object>)Delegate.CreateDelegate(typeof(Action<object, object>), method);
-            _portConnections[type] = value;
+            connector = (Action<object, object>)Delegate.CreateDelegate(typeof(Action<object, object>), method);
+            _portConnections[valueType] = connector;
         }
 
-        value(from, to);
+        connector(from, to);
     }
     
     private static void ConnectTyped<T>(object from, object to)
