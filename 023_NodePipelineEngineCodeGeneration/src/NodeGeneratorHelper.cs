@@ -15,16 +15,16 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
         /// run time.
         /// </summary>
         public static string GetNodeNameCaseString(NodeDescriptor node) => node.IsNameDefinedInAttribute 
-            ? $@"case ""{node.Type}"":" 
-            : $@"case var t when t == NodeNamePrefixSettings.TrimNodeName(""{node.Type}""):";
+            ? $@"case ""{node.Name}"":" 
+            : $@"case var t when t == NodeNamePrefixSettings.TrimNodeName(""{node.Name}""):";
         
         /// <summary>
         /// The semicolon is appended only in the trimmed branch; the attribute branch ignores
         /// addSemicolon.
         /// </summary>
         public static string GetNodeName(NodeDescriptor node, bool addSemicolon = false) => node.IsNameDefinedInAttribute 
-            ? $@"""{node.Type}""" 
-            : $@"NodeNamePrefixSettings.TrimNodeName(""{node.Type}""){(addSemicolon ? ";" : string.Empty)}";
+            ? $@"""{node.Name}""" 
+            : $@"NodeNamePrefixSettings.TrimNodeName(""{node.Name}""){(addSemicolon ? ";" : string.Empty)}";
 
         public static IncrementalValueProvider<ImmutableArray<INamedTypeSymbol>> GetNodeSymbols(IncrementalGeneratorInitializationContext context) =>
             context.CompilationProvider.Select((compilation, _) =>

@@ -35,7 +35,7 @@ public static class NodeModelBuilder
 				// Properties are matched by the simple name of their type, so any generic type
 				// whose name starts with "NodeField" qualifies. CreateFieldDescriptor later reads
 				// TypeArguments[0], so that type must have at least one type argument.
-				if (prop.Type is not INamedTypeSymbol nf || nf.Name.StartsWith("NodeField") == false)
+				if (prop.Type is not INamedTypeSymbol nodeFieldType || nodeFieldType.Name.StartsWith("NodeField") == false)
 					continue;
 
 				var nodeFieldAttr = prop.GetAttributes()
@@ -43,7 +43,7 @@ public static class NodeModelBuilder
 
 				if (nodeFieldAttr is not null)
 				{
-					var field = CreateFieldDescriptor(nodeFieldAttr, nf, prop, out var propDiagnostic);
+					var field = CreateFieldDescriptor(nodeFieldAttr, nodeFieldType, prop, out var propDiagnostic);
 					if (propDiagnostic is not null)
 						diagnostics.Add(propDiagnostic);
 					fields.Add(field);
@@ -53,13 +53,13 @@ public static class NodeModelBuilder
 			var validators = GetNodeValidators(node);
 			var typeNameLong = node.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat);
 			var typeNameShort = GetTypeNameShort(node, typeNameLong);
-			var typeNameDefinedInAttr = false;
+			var nameDefinedInAttr = false;
 			// The initial false is always overwritten by the out argument.
-			var typeName = GetNodeType(node, typeNameShort, out typeNameDefinedInAttr);
+			var nodeName = GetNodeName(node, typeNameShort, out nameDefinedInAttr);
 
 			// Unlike validator types, node constructors are checked regardless of accessibility.
 			var hasEmptyCtor = node.Constructors.Any(c => c.Parameters.Length == 0);
-			nodeModels.Add(new NodeDescriptor(typeName, typeNameDefinedInAttr, typeNameShort, typeNameLong, fields, hasEmptyCtor, validators));
+			nodeModels.Add(new NodeDescriptor(nodeName, nameDefinedInAttr, typeNameShort, typeNameLong, fields, hasEmptyCtor, validators));
 		}
 
 		return (new NodesModel(nodeModels), diagnostics);
@@ -167,8 +167,7 @@ public static class NodeModelBuilder
 
 	private static bool IsDecimalCompatible(ITypeSymbol type)
 	{
-		var isDecimal = type.SpecialType is SpecialType.System_Decimal or SpecialType.System_Single or SpecialType.System_Double;
-		return isDecimal;
+		return type.SpecialType is SpecialType.System_Decimal or SpecialType.System_Single or SpecialType.System_Double;
 	}
 
 	private static Diagnostic ReportDiagnostic(IPropertySymbol prop, string message)
@@ -184,8 +183,7 @@ public static class NodeModelBuilder
 		// Properties without a source location, such as those from metadata, are reported with
 		// Location.None.
 		var location = prop.Locations.FirstOrDefault() ?? Location.None;
-		var diagnostic = Diagnostic.Create(descriptor, location);
-		return diagnostic;
+		return Diagnostic.Create(descriptor, location);
 	}
 
 	private static bool CanFieldDefaultValueBeInitialized(ITypeSymbol typeArg)
@@ -302,23 +300,23 @@ public static class NodeModelBuilder
 		var defaultValue = GetFieldDefaultValue(propAttributes, typeArg, prop, out diagnostic);
 		var defaultValueCanBeInitialized = CanFieldDefaultValueBeInitialized(typeArg);
 		var isRequired = propAttributes.Any(a => a.AttributeClass?.Name == "RequiredAttribute");
-		// This flag is only ever set for Out fields. On In fields the attribute is ignored.
-		var disallowNullableOutput = fieldDir == FieldDirection.Out && propAttributes.Any(a => a.AttributeClass?.Name == "DisallowNullableOutputAttribute");
+		// This flag is only ever set for Output fields. On Input fields the attribute is ignored.
+		var disallowNullableOutput = fieldDir == FieldDirection.Output && propAttributes.Any(a => a.AttributeClass?.Name == "DisallowNullableOutputAttribute");
 		var (minVal, maxVal) = GetNumericBounds(propAttributes);
 		var (minLen, maxLen) = GetStringLengthBounds(propAttributes);
 
 		return new NodeFieldDescriptor.NodeFieldMetaData(isRequired, disallowNullableOutput, validators, defaultValue, defaultValueCanBeInitialized, minVal, maxVal, minLen, maxLen);
 	}
 
-	private static NodeFieldDescriptor CreateFieldDescriptor(AttributeData nodeFieldAttr, INamedTypeSymbol nf, IPropertySymbol prop, out Diagnostic? diagnostic)
+	private static NodeFieldDescriptor CreateFieldDescriptor(AttributeData nodeFieldAttr, INamedTypeSymbol nodeFieldType, IPropertySymbol prop, out Diagnostic? diagnostic)
 	{
 		var fieldDirStr = nodeFieldAttr.ConstructorArguments[0].Value?.ToString();
 		var customName = nodeFieldAttr.ConstructorArguments.Length > 1 ? nodeFieldAttr.ConstructorArguments[1].Value?.ToString() : null;
 		// Enum constructor arguments arrive as their underlying number, so fieldDirStr is a
 		// numeric string such as "1". Enum.TryParse accepts numeric strings. Anything it cannot
-		// parse, including a missing value, falls back to In.
-		var fieldDir = System.Enum.TryParse<FieldDirection>(fieldDirStr, out var dir) ? dir : FieldDirection.In;
-		var typeArg = nf.TypeArguments[0];
+		// parse, including a missing value, falls back to Input.
+		var fieldDir = System.Enum.TryParse<FieldDirection>(fieldDirStr, out var dir) ? dir : FieldDirection.Input;
+		var typeArg = nodeFieldType.TypeArguments[0];
 		// The trailing "?" is removed so the type name is the plain type. Nullability is carried
 		// separately in hasNullableType.
 		var typeNameTrimmed = TrimSuffix(typeArg.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat), "?");
@@ -359,18 +357,18 @@ public static class NodeModelBuilder
 		return TrimPrefix(TrimPrefix(assemblyQualifiedName, thisModuleAssemblyString), "global::");
 	}
 
-	private static string GetNodeType(INamedTypeSymbol node, string typeNameShort, out bool isNameDefinedInAttribute)
+	private static string GetNodeName(INamedTypeSymbol node, string typeNameShort, out bool isNameDefinedInAttribute)
 	{
-		var typeAttr = node.GetAttributes()
-							.FirstOrDefault(a => a.AttributeClass?.Name == "NodeTypeAttribute");
-		return GetNodeType(typeAttr, typeNameShort, out isNameDefinedInAttribute);
+		var nameAttr = node.GetAttributes()
+							.FirstOrDefault(a => a.AttributeClass?.Name == "NodeNameAttribute");
+		return GetNodeName(nameAttr, typeNameShort, out isNameDefinedInAttribute);
 	}
 
-	private static string GetNodeType(AttributeData? typeAttr, string typeNameShort, out bool isNameDefinedInAttribute)
+	private static string GetNodeName(AttributeData? nameAttr, string typeNameShort, out bool isNameDefinedInAttribute)
 	{
-		// A NodeTypeAttribute with a blank or null name is treated as absent, and the name is
+		// A NodeNameAttribute with a blank or null name is treated as absent, and the name is
 		// derived from the type name instead.
-		var defAttrName = typeAttr is not null ? typeAttr.ConstructorArguments[0].Value?.ToString() : null;
+		var defAttrName = nameAttr is not null ? nameAttr.ConstructorArguments[0].Value?.ToString() : null;
 		if (string.IsNullOrWhiteSpace(defAttrName) == false)
 		{
 			isNameDefinedInAttribute = true;
