@@ -14,7 +14,7 @@ namespace NodePipeline.Application.Nodes
     [HasNodeValidator(typeof(FileImageSourceNodeValidator))]
     public class FileImageSourceNode : INode
     {
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         [HasMinLength(1)]
         public NodeField<string> FileName { get; set; }
@@ -22,12 +22,12 @@ namespace NodePipeline.Application.Nodes
         /// <summary>
         /// Length 1 to 10, so an empty extension or one longer than ten characters is rejected.
         /// </summary>
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         [HasLengthBetween(1, 10)]
         public NodeField<string> Extension { get; set; }
 
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         [HasMinLength(1)]
         public NodeField<string> Directory { get; set; }

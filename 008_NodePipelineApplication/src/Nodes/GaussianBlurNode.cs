@@ -16,7 +16,7 @@ namespace NodePipeline.Application.Nodes
         /// <summary>
         /// Radius must be 0 to 300 inclusive, and 0 sits inside the allowed range.
         /// </summary>
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         [HasValueBetween(0, 300)]
         public NodeField<int> Radius { get; set; }
 

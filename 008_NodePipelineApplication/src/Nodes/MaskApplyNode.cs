@@ -29,7 +29,7 @@ namespace NodePipeline.Application.Nodes
         /// <summary>
         /// No Required attribute, so Mode may be left unset.
         /// </summary>
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         public NodeField<MaskMode> Mode { get; set; }
 
         [NodeField(FieldDirection.Output)]

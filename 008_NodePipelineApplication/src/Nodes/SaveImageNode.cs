@@ -9,7 +9,7 @@ namespace NodePipeline.Application.Nodes
     /// <summary>
     /// Registered under the type name "FileImageDestination" rather than its class name.
     /// </summary>
-    [NodeType("FileImageDestination")]
+    [NodeName("FileImageDestination")]
     public class SaveImageNode : INode
     {
         /// <summary>
@@ -18,20 +18,20 @@ namespace NodePipeline.Application.Nodes
         [NodeField(FieldDirection.Input, name: "input")]
         public NodeField<ImageBuffer> Input { get; set; }
 
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         public NodeField<string> FileName { get; set; }
 
         /// <summary>
         /// Defaults to ".jpg" with the dot included; ExtensionValidator also checks the value.
         /// </summary>
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         [HasDefaultValue(".jpg")]
         [HasValidator(typeof(ExtensionValidator))]
         public NodeField<string> Extension { get; set; }
 
-        [NodeField(FieldDirection.Internal)]
+        [NodeField(FieldDirection.Parameter)]
         [Required]
         public NodeField<string> Directory { get; set; }
     }
