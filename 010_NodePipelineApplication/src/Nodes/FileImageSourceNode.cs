@@ -14,17 +14,17 @@ namespace NodePipeline.Application.Nodes;
 [HasNodeValidator(typeof(FileImageSourceNodeValidator))]
 public class FileImageSourceNode : INode
 {
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     [Required]
     [HasMinLength(1)]
     public NodeField<string> FileName { get; set; }
 
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     [Required]
     [HasLengthBetween(1, 10)]
     public NodeField<string> Extension { get; set; }
 
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     [Required]
     [HasMinLength(1)]
     public NodeField<string> Directory { get; set; }

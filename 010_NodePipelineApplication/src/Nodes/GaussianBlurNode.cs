@@ -14,7 +14,7 @@ public class GaussianBlurNode : INode
     [NodeField(FieldDirection.Input)]
     public NodeField<ImageBuffer> Input { get; set; }
 
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     [HasValueBetween(0, 300)]
     public NodeField<int> Radius { get; set; }
 

@@ -32,7 +32,7 @@ public class MaskApplyNode : INode
     [DisallowNullableOutput]
     public NodeField<bool> HasMask { get; set; }
 
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     public NodeField<MaskMode> Mode { get; set; }
 
     [NodeField(FieldDirection.Output)]

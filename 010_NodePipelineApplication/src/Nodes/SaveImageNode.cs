@@ -20,17 +20,17 @@ public class SaveImageNode : INode
     [NodeField(FieldDirection.Input, "input")]
     public NodeField<ImageBuffer> Input { get; set; }
 
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     [Required]
     public NodeField<string> FileName { get; set; }
 
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     [Required]
     [HasDefaultValue(".jpg")]
     [HasValidator(typeof(ExtensionValidator))]
     public NodeField<string> Extension { get; set; }
 
-    [NodeField(FieldDirection.InputOutput)]
+    [NodeField(FieldDirection.Parameter)]
     [Required]
     public NodeField<string> Directory { get; set; }
 
