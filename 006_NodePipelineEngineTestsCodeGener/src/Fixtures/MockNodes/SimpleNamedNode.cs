@@ -5,9 +5,9 @@ using NodePipeline.Abstractions.Interfaces.Nodes;
 namespace NodePipeline.Engine.Tests.CodeGeneratorTests.Fixtures.MockNodes;
 
 /// <summary>
-/// The NodeType name replaces the class name in GetNodeType output.
+/// The NodeName value replaces the class name in GetNodeType output.
 /// </summary>
-[NodeType("NamedNode")]
+[NodeName("NamedNode")]
 public class SimpleNamedNode : INode
 {
     public void Execute() { }
