@@ -115,7 +115,7 @@ namespace NodePipeline.Engine.Generated
             out Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults,
             CultureInfo cultureInfo)
         {
-            ValidationResult portsValidationResult = ValidationResult.Success;
+            ValidationResult portsValidationResult = ValidationResult.Valid;
 
             inputPortValidationResults = new Dictionary<string, List<NodeFieldValidationResult>>();
 
@@ -140,14 +140,14 @@ namespace NodePipeline.Engine.Generated
                 {
                     inputPortValidationResults[fieldCode]
                         .Add(new NodeFieldValidationResult(
-                            ValidationResult.Error,
+                            ValidationResult.HasErrors,
                             PipelineLocalizationProvider.GetLocalizedString(
                                 "NodePipeline.Constants.ErrorMessages.RequiredInputPortHasNoConnectionError",
                                 cultureInfo,
                                 inputPort.Name,
                                 nodeId)));
 
-                    UpdateValidationResult(ValidationResult.Error, ref portsValidationResult);
+                    UpdateValidationResult(ValidationResult.HasErrors, ref portsValidationResult);
                 }
                 else if (portExists && nodeConnection != null)
                 {
@@ -184,7 +184,7 @@ namespace NodePipeline.Engine.Generated
             if (!hasConnection)
             {
                 return new NodeFieldValidationResult(
-                    ValidationResult.Error,
+                    ValidationResult.HasErrors,
                     PipelineLocalizationProvider.GetLocalizedString(
                         "NodePipeline.Constants.ErrorMessages.OutputPortNotFoundError",
                         cultureInfo,
@@ -199,7 +199,7 @@ namespace NodePipeline.Engine.Generated
             if (inputPort.Type != outputPort!.Type)
             {
                 return new NodeFieldValidationResult(
-                    ValidationResult.Error,
+                    ValidationResult.HasErrors,
                     PipelineLocalizationProvider.GetLocalizedString(
                         "NodePipeline.Constants.ErrorMessages.PortsTypeMismatchError",
                         cultureInfo,
@@ -220,7 +220,7 @@ namespace NodePipeline.Engine.Generated
 
                 case false when outputPort.IsNullable:
                     return new NodeFieldValidationResult(
-                        ValidationResult.Warning,
+                        ValidationResult.HasWarnings,
                         PipelineLocalizationProvider.GetLocalizedString(
                             "NodePipeline.Constants.ErrorMessages.NullableAndNonNullablePortsConnectionWarning",
                             cultureInfo,
@@ -263,7 +263,7 @@ namespace NodePipeline.Engine.Generated
             if (nodeField.Value == null)
             {
                 return new NodeFieldValidationResult(
-                    ValidationResult.Error,
+                    ValidationResult.HasErrors,
                     PipelineLocalizationProvider.GetLocalizedString(
                         "NodePipeline.Constants.ErrorMessages.RequiredNodeParameterValidationError",
                         cultureInfo,
@@ -271,7 +271,7 @@ namespace NodePipeline.Engine.Generated
                         nodeId));
             }
 
-            return new NodeFieldValidationResult(ValidationResult.Success, null);
+            return new NodeFieldValidationResult(ValidationResult.Valid, null);
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace NodePipeline.Engine.Generated
             Dictionary<string, List<NodeFieldValidationResult>> portResults)
         {
             return new NodeValidationResult(
-                hasWarnings ? ValidationResult.Warning : ValidationResult.Success,
+                hasWarnings ? ValidationResult.HasWarnings : ValidationResult.Valid,
                 string.Empty,
                 fieldResults.AsReadOnly(),
                 portResults.AsReadOnly());
@@ -316,32 +316,32 @@ namespace NodePipeline.Engine.Generated
 
         private static NodeFieldValidationResult SuccessNodeFieldValidationResult()
         {
-            return new NodeFieldValidationResult(ValidationResult.Success, null);
+            return new NodeFieldValidationResult(ValidationResult.Valid, null);
         }
 
         /// <summary>
-        /// Folds one result into a running status that only moves up the order Success, Warning,
-        /// Error. For example, Success then Warning gives Warning, and a later Success leaves it at
-        /// Warning. Once the status is Error, nothing lowers it.
+        /// Folds one result into a running status that only moves up the order Valid, HasWarnings,
+        /// HasErrors. For example, Valid then HasWarnings gives HasWarnings, and a later Valid leaves
+        /// it at HasWarnings. Once the status is HasErrors, nothing lowers it.
         /// </summary>
         private static void UpdateValidationResult(ValidationResult validationResult,
             ref ValidationResult parametersValidationResult)
         {
-            // A Success result or a repeat of the current status never changes the running status,
+            // A Valid result or a repeat of the current status never changes the running status,
             // so the switch below only handles a rise.
-            if (validationResult == parametersValidationResult || validationResult == ValidationResult.Success)
+            if (validationResult == parametersValidationResult || validationResult == ValidationResult.Valid)
             {
                 return;
             }
 
             parametersValidationResult = validationResult switch
             {
-                ValidationResult.Warning
-                    when parametersValidationResult == ValidationResult.Success
-                    => ValidationResult.Warning,
-                ValidationResult.Error
-                    when parametersValidationResult != ValidationResult.Error
-                    => ValidationResult.Error,
+                ValidationResult.HasWarnings
+                    when parametersValidationResult == ValidationResult.Valid
+                    => ValidationResult.HasWarnings,
+                ValidationResult.HasErrors
+                    when parametersValidationResult != ValidationResult.HasErrors
+                    => ValidationResult.HasErrors,
                 _ => parametersValidationResult
             };
         }
