@@ -24,8 +24,7 @@ namespace NodePipeline.Application.Nodes
             try
             {
 
-                ImageBuffer buffer = ImageLoader.Load(fullPath);
-                Output.Value = buffer;
+                Output.Value = ImageLoader.Load(fullPath);
 
                 ImageLoaded.Value = true;
 

@@ -31,11 +31,9 @@ namespace NodePipeline.Application.Nodes
             for (int i = 0; i < input.Pixels.Length; i++)
             {
                 // Subtract floors at 0 and Overlay caps at 255; for example 200 + 100 gives 255.
-                byte result = Mode.Value == MaskMode.Subtract
+                output.Pixels[i] = Mode.Value == MaskMode.Subtract
                     ? (byte)Math.Max(0, input.Pixels[i] - mask.Pixels[i])
                     : (byte)Math.Min(255, input.Pixels[i] + mask.Pixels[i]);
-
-                output.Pixels[i] = result;
             }
 
             OutputImage.Value = output;
