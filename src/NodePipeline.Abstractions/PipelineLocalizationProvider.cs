@@ -72,13 +72,13 @@ public class PipelineLocalizationProvider : IPipelineLocalizationProvider
         string lang = culture.TwoLetterISOLanguageName;
         bool returnParams = true;
 
-        // 1. Check manual override
+        // Check manual override
         if (_overrides.TryGetValue(lang + ":" + key, out var overridden))
         {
             return string.Format(culture, overridden, args);
         }
 
-        // 2. Check merged base dictionary
+        // Check merged base dictionary
         if (_messages.TryGetValue(lang, out var dict) &&
             dict.TryGetValue(key, out var template))
         {

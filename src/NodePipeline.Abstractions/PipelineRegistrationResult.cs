@@ -104,16 +104,16 @@ public class PipelineRegistrationResult
     /// </summary>
     public IReadOnlyDictionary<string, NodeValidationResult> NodeErrors =>
         (_nodeErrors ??= _nodeValidationResults
-            .Where(q => q.Value.Result == ValidationResult.HasErrors)
-            .ToDictionary(q => q.Key, q => q.Value)).AsReadOnly();
+            .Where(pair => pair.Value.Result == ValidationResult.HasErrors)
+            .ToDictionary(pair => pair.Key, pair => pair.Value)).AsReadOnly();
 
     /// <summary>
     /// Gets a dictionary of nodes with validation warnings, keyed by <see cref="NodeModel.Id"/>.
     /// </summary>
     public IReadOnlyDictionary<string, NodeValidationResult> NodeWarnings =>
         (_nodeWarnings ??= _nodeValidationResults
-            .Where(q => q.Value.Result == ValidationResult.HasWarnings)
-            .ToDictionary(q => q.Key, q => q.Value)).AsReadOnly();
+            .Where(pair => pair.Value.Result == ValidationResult.HasWarnings)
+            .ToDictionary(pair => pair.Key, pair => pair.Value)).AsReadOnly();
 
     /// <summary>
     /// Gets a dictionary of nodes selected by their validation results, keyed by <see cref="NodeModel.Id"/>.
@@ -121,25 +121,25 @@ public class PipelineRegistrationResult
     /// </summary>
     public IReadOnlyDictionary<string, NodeValidationResult> InvalidNodes =>
         (_invalidNodes ??= _nodeValidationResults
-            .Where(q => !q.Value.Result.IsValid(TreatWarningsAsErrors))
-            .ToDictionary(q => q.Key, q => q.Value)).AsReadOnly();
+            .Where(pair => !pair.Value.Result.IsValid(TreatWarningsAsErrors))
+            .ToDictionary(pair => pair.Key, pair => pair.Value)).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of parameter validation errors keyed by <see cref="NodeModel.Id"/> and then by parameter Key.
     /// </summary>
     public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> ErrorParameters =>
         (_errorParameters ??= NodeErrors
-            .ToDictionary(q => q.Key, q =>
-                    Select(q.Value.ParameterResults, r => r == ValidationResult.HasErrors))).AsReadOnly();
+            .ToDictionary(pair => pair.Key, pair =>
+                    Select(pair.Value.ParameterResults, r => r == ValidationResult.HasErrors))).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of parameter validation warnings keyed by <see cref="NodeModel.Id"/> and then by parameter Key.
     /// </summary>
     public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> WarningParameters =>
         (_warningParameters ??= NodeValidationResults
-            .Where(q => q.Value.Result != ValidationResult.Valid)
-            .ToDictionary(q => q.Key, 
-                q => Select(q.Value.ParameterResults, r => r == ValidationResult.HasWarnings))).AsReadOnly();
+            .Where(pair => pair.Value.Result != ValidationResult.Valid)
+            .ToDictionary(pair => pair.Key, 
+                pair => Select(pair.Value.ParameterResults, r => r == ValidationResult.HasWarnings))).AsReadOnly();
 
     /// <summary>
     /// Gets a dictionary of parameter validation results from <see cref="InvalidNodes"/>, keyed by <see cref="NodeModel.Id"/> and then by parameter Key.
@@ -147,25 +147,25 @@ public class PipelineRegistrationResult
     /// </summary>
     public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> InvalidParameters =>
         (_invalidParameters ??= InvalidNodes
-            .ToDictionary(q => q.Key, q =>
-                    Select(q.Value.ParameterResults, r => !r.IsValid(TreatWarningsAsErrors)))).AsReadOnly();
+            .ToDictionary(pair => pair.Key, pair =>
+                    Select(pair.Value.ParameterResults, r => !r.IsValid(TreatWarningsAsErrors)))).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of port validation errors keyed by <see cref="NodeModel.Id"/> and then by port Key.
     /// </summary>
     public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> ErrorPorts =>
         (_errorPorts ??= NodeErrors
-            .ToDictionary(q => q.Key, q =>
-                Select(q.Value.PortResults, r => r == ValidationResult.HasErrors))).AsReadOnly();
+            .ToDictionary(pair => pair.Key, pair =>
+                Select(pair.Value.PortResults, r => r == ValidationResult.HasErrors))).AsReadOnly();
     
     /// <summary>
     /// Gets a nested dictionary of port validation warnings keyed by <see cref="NodeModel.Id"/> and then by port Key.
     /// </summary>
     public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> WarningPorts =>
         (_warningPorts ??= NodeValidationResults
-            .Where(q => q.Value.Result != ValidationResult.Valid)
-            .ToDictionary(q => q.Key, 
-                q => Select(q.Value.PortResults, r => r == ValidationResult.HasWarnings))).AsReadOnly();
+            .Where(pair => pair.Value.Result != ValidationResult.Valid)
+            .ToDictionary(pair => pair.Key, 
+                pair => Select(pair.Value.PortResults, r => r == ValidationResult.HasWarnings))).AsReadOnly();
 
     /// <summary>
     /// Gets a dictionary of port validation results from <see cref="InvalidNodes"/>, keyed by <see cref="NodeModel.Id"/> and then by port Key.
@@ -173,16 +173,16 @@ public class PipelineRegistrationResult
     /// </summary>
     public IReadOnlyDictionary<string, IReadOnlyDictionary<string, IReadOnlyList<NodeFieldValidationResult>>> InvalidPorts =>
         (_invalidPorts ??= InvalidNodes
-            .ToDictionary(q => q.Key, q =>
-                    Select(q.Value.PortResults, r => !r.IsValid(TreatWarningsAsErrors)))).AsReadOnly();
+            .ToDictionary(pair => pair.Key, pair =>
+                    Select(pair.Value.PortResults, r => !r.IsValid(TreatWarningsAsErrors)))).AsReadOnly();
 
     /// <summary>
     /// Gets the total count of warning parameter and port results across all nodes, plus the nodes
     /// whose warning stands only at node level.
     /// </summary>
     public int WarningsCount =>
-        _warningsCount ??= WarningParameters.Sum(q => q.Value.Values.Sum(x => x.Count)) +
-                           WarningPorts.Sum(q => q.Value.Values.Sum(x => x.Count)) +
+        _warningsCount ??= WarningParameters.Sum(pair => pair.Value.Values.Sum(x => x.Count)) +
+                           WarningPorts.Sum(pair => pair.Value.Values.Sum(x => x.Count)) +
                            CountNodeLevel(NodeWarnings, WarningParameters, WarningPorts);
     
     /// <summary>
@@ -190,8 +190,8 @@ public class PipelineRegistrationResult
     /// whose error stands only at node level.
     /// </summary>
     public int ErrorsCount =>
-        _errorsCount ??=ErrorParameters.Sum(q => q.Value.Values.Sum(x => x.Count)) +
-                        ErrorPorts.Sum(q => q.Value.Values.Sum(x => x.Count)) +
+        _errorsCount ??=ErrorParameters.Sum(pair => pair.Value.Values.Sum(x => x.Count)) +
+                        ErrorPorts.Sum(pair => pair.Value.Values.Sum(x => x.Count)) +
                         CountNodeLevel(NodeErrors, ErrorParameters, ErrorPorts);
 
     /// <summary>
@@ -203,7 +203,7 @@ public class PipelineRegistrationResult
         // Unlike the properties, this is rebuilt on every call and returns a new dictionary each
         // time. It has the same node selection as the warning views.
         return NodeValidationResults
-            .Where(q => q.Value.Result != ValidationResult.Valid)
+            .Where(pair => pair.Value.Result != ValidationResult.Valid)
             .ToDictionary(kvp => kvp.Key, kvp => kvp.Value)
             .AsReadOnly();
     }

@@ -27,12 +27,12 @@ public sealed class StringLengthValidator(IPipelineLocalizationProvider localize
         {
             // Both bounds are inclusive: with 3 to 10, lengths 3 and 10 pass, 2 and 11 fail.
             if (length < _min.Value || length > _max.Value)
-                return new(ValidationResult.HasErrors, _localizer.GetLocalizedString("StringLengthRangeError", _culture, _min, _max));
+                return new(ValidationResult.HasErrors, _localizer.GetLocalizedString(Constants.ValidationResults.NodeValidation.StringLengthRangeError, _culture, _min, _max));
         }
         else if (length < _min)
-            return new(ValidationResult.HasErrors, _localizer.GetLocalizedString("StringLengthMinError", _culture, _min));
+            return new(ValidationResult.HasErrors, _localizer.GetLocalizedString(Constants.ValidationResults.NodeValidation.StringLengthMinError, _culture, _min));
         else if (length > _max)
-            return new(ValidationResult.HasErrors, _localizer.GetLocalizedString("StringLengthMaxError", _culture, _max));
+            return new(ValidationResult.HasErrors, _localizer.GetLocalizedString(Constants.ValidationResults.NodeValidation.StringLengthMaxError, _culture, _max));
 
         // Also reached when neither bound is set, since comparisons with a null bound are false.
         return SuccessResult;

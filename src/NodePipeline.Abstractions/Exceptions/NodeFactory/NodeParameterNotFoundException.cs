@@ -10,7 +10,7 @@ public class NodeParameterNotFoundException : PipelineException
     public string NodeId      { get; private init; }
 
     public NodeParameterNotFoundException(string pipelineId, string parameterName, string nodeType, string nodeId)
-        : base(pipelineId, "NodePipeline.Constants.Exceptions.NodeFactory.NodeParameterNotFoundException")
+        : base(pipelineId, Constants.Exceptions.NodeFactory.NodeParameterNotFoundException)
     {
         ParameterName = parameterName;
         NodeType    = nodeType;
@@ -19,7 +19,7 @@ public class NodeParameterNotFoundException : PipelineException
 
     // For cases where there's no valid pipelineId or nodeId yet.
     public NodeParameterNotFoundException(string parameterName, string nodeType)
-        : base(string.Empty, "NodePipeline.Constants.Exceptions.NodeFactory.NodeParameterNotFoundExceptionShort")
+        : base(string.Empty, Constants.Exceptions.NodeFactory.NodeParameterNotFoundExceptionShort)
     {
         ParameterName = parameterName;
         NodeType    = nodeType;
