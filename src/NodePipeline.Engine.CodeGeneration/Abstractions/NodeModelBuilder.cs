@@ -43,7 +43,7 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                         {
                             // The first attribute argument is parsed as the direction; it is read
                             // as text, so an enum argument gives its numeric string.
-                            var fieldName = attr.ConstructorArguments[0].Value?.ToString();
+                            var directionText = attr.ConstructorArguments[0].Value?.ToString();
                             var overrideName = attr.ConstructorArguments.Length > 1
                                 ? attr.ConstructorArguments[1].Value?.ToString()
                                 : null;
@@ -51,20 +51,20 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                             // Anything that does not parse as a FieldDirection name or number
                             // falls back to Input.
                             var direction = Enum.TryParse<FieldDirection>(
-                                fieldName, out var parsedDir)
+                                directionText, out var parsedDir)
                                 ? parsedDir : FieldDirection.Input;
 
-                            var t = namedType.TypeArguments[0];
+                            var typeArg = namedType.TypeArguments[0];
                             // Strips a trailing "?" so a nullable type is stored by its underlying
                             // name, e.g. "int?" becomes "int"; the nullability is kept separately
                             // in isNullableValueType.
-                            var valueType = TrimSuffix(t.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat), "?");
+                            var valueType = TrimSuffix(typeArg.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat), "?");
                             // True for annotated reference types as well as Nullable<T> value
                             // types whose annotation is Annotated.
-                            var isNullableValueType = t.NullableAnnotation == NullableAnnotation.Annotated;
+                            var isNullableValueType = typeArg.NullableAnnotation == NullableAnnotation.Annotated;
                             // Enums are value types already, so the enum check here never changes
                             // the result.
-                            var isRef = !t.IsValueType && t.TypeKind != TypeKind.Enum;
+                            var isRef = !typeArg.IsValueType && typeArg.TypeKind != TypeKind.Enum;
 
                             var propAttrs = prop.GetAttributes();
 
@@ -105,7 +105,7 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                                 // argument; a value that does not fit the field gives NP0001 and
                                 // no default.
                                 var value = defaultValueAttr.ConstructorArguments[0].Value;
-                                var diagnostic = ValidateDefaultValueCompatibility(t, value, defaultValueAttr.AttributeClass?.TypeArguments.FirstOrDefault(), prop);
+                                var diagnostic = ValidateDefaultValueCompatibility(typeArg, value, defaultValueAttr.AttributeClass?.TypeArguments.FirstOrDefault(), prop);
                                 if (diagnostic != null)
                                     diagnostics?.Add(diagnostic);
                                 else
@@ -114,13 +114,13 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
 
                             var canBeDefaultValueInitialized = false;
                             // Value types and enums can always be created with default(T).
-                            if (t.IsValueType || t.TypeKind == TypeKind.Enum)
+                            if (typeArg.IsValueType || typeArg.TypeKind == TypeKind.Enum)
                             {
                                 canBeDefaultValueInitialized = true;
                             }
-                            else if (!t.IsAbstract && t.TypeKind != TypeKind.Interface)
+                            else if (!typeArg.IsAbstract && typeArg.TypeKind != TypeKind.Interface)
                             {
-                                var members = t.GetMembers();
+                                var members = typeArg.GetMembers();
                                 // Reference types need a public parameterless constructor;
                                 // abstract classes and interfaces stay false.
                                 canBeDefaultValueInitialized = members.OfType<IMethodSymbol>()
@@ -241,7 +241,7 @@ namespace NodePipeline.Engine.CodeGeneration.Abstractions
                                 valueType,
                                 isNullableValueType,
                                 isRef,
-                                t.TypeKind == TypeKind.Enum,
+                                typeArg.TypeKind == TypeKind.Enum,
                                 direction,
                                 metadata
                             ));

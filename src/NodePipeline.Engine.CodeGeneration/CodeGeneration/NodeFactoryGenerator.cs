@@ -665,7 +665,7 @@ internal static class NodeFactoryGenerator
         if (parameterDescriptor.Metadata?.DefaultValue != null)
         {
             var value = parameterDescriptor.Metadata.DefaultValue;
-            codeBuilder.Append($"{tabs}");
+            codeBuilder.Append(tabs);
             switch (value)
             {
                 case string s:

@@ -379,8 +379,8 @@ internal static class NodeValidatorGenerator
                 StringMinLength: not null
             })
         {
-            minLength = NumberToString((int?)null);
-            maxLength = NumberToString((int?)null);
+            minLength = NullString;
+            maxLength = NullString;
 
             return false;
         }
@@ -404,8 +404,8 @@ internal static class NodeValidatorGenerator
                 NumberMaxBound: not null
             })
         {
-            minValue = NumberToString((int?)null);
-            maxValue = NumberToString((int?)null);
+            minValue = NullString;
+            maxValue = NullString;
 
             return false;
         }
