@@ -44,16 +44,14 @@ public class YamlEditorConfigLoader : IEditorPipelineConfigLoader
 
         var raw = deserializer.Deserialize<YamlEditorPipelineConfig>(yaml);
 
-        var result = Convert(raw);
-
-        return result;
+        return Convert(raw);
     }
 
     private static EditorPipelineConfig Convert(YamlEditorPipelineConfig raw)
     {
         // The capacity is the total of all parameters, inputs and outputs, which is at least the
         // node count: two nodes with 1+2+1 and 0+1+0 entries reserve 5 slots for 2 nodes.
-        var edges = new List<EditorNodeConfig>(
+        var nodes = new List<EditorNodeConfig>(
             raw.Nodes.Sum(x => x.Parameters.Count + x.Inputs.Count + x.Outputs.Count));
 
         foreach (var node in raw.Nodes)
@@ -93,7 +91,7 @@ public class YamlEditorConfigLoader : IEditorPipelineConfigLoader
                     Description = kv.Value?.Description
                 });
 
-            edges.Add(new EditorNodeConfig
+            nodes.Add(new EditorNodeConfig
             {
                 Id = node.Id,
                 Type = node.Type,
@@ -105,14 +103,12 @@ public class YamlEditorConfigLoader : IEditorPipelineConfigLoader
             });
         }
 
-        var graph = new EditorPipelineConfig
+        return new EditorPipelineConfig
         {
             Name = raw.Name,
             Description = raw.Description,
-            Nodes = edges
+            Nodes = nodes
         };
-
-        return graph;
     }
 
 }

@@ -20,10 +20,8 @@ public class YamlGraphLoader : IPipelineConfigLoader
     /// </summary>
     public PipelineConfig Load(Stream stream)
     {
-        EditorPipelineConfig inner = _editorPipelineConfigLoader.Load(stream);
+        EditorPipelineConfig editorConfig = _editorPipelineConfigLoader.Load(stream);
 
-        var result = EditorToRuntimePipelineConverter.ToRuntime(inner);
-
-        return result;
+        return EditorToRuntimePipelineConverter.ToRuntime(editorConfig);
     }
 }
