@@ -104,7 +104,7 @@ public class YamlEditorConfigLoaderTests
         const string description = "Изображение";
 
         var config = LoadFromYaml(ValidYaml);
-        var output = config.Nodes[0].Outputs["Output"];
+        var output = config.Nodes[0].Outputs[key];
 
         Assert.Equal(key, output.Name);
         Assert.Equal(label, output.Label);
