@@ -57,7 +57,7 @@ public class PipelineRegistry
         var duplicates = config.Nodes
             .GroupBy(n => n.Id)
             .Where(g => g.Count() > 1)
-            .Select(q => q.Key)
+            .Select(g => g.Key)
             .ToList();
         if (duplicates.Count > 0)
         {
@@ -183,7 +183,7 @@ public class PipelineRegistry
     {
         // A Warning counts as valid unless treatWarningsAsErrors is set; with it set, only Success
         // passes.
-        var hasInvalidResult = nodeValidationResults.Any(q => !IsValid(q.Value.Result, treatWarningsAsErrors));
+        var hasInvalidResult = nodeValidationResults.Any(kv => !IsValid(kv.Value.Result, treatWarningsAsErrors));
         if (hasInvalidResult)
         {
             if (throwException)

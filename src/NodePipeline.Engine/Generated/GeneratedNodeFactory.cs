@@ -85,10 +85,10 @@ public sealed class GeneratedNodeFactory : INodeFactory
         var result = new Dictionary<NodePortKey, NodePortInfo>();
         foreach (var nodeType in nodeTypes)
         {
-            if (!nodeList.TryGetValue(nodeType, out var list))
+            if (!nodeList.TryGetValue(nodeType, out var nodeIds))
                 continue;
 
-            foreach (var nodeId in list)
+            foreach (var nodeId in nodeIds)
             {
                 var ports = GetNodePorts(pipelineId, nodeType, nodeId);
                 foreach (var kv in ports)
