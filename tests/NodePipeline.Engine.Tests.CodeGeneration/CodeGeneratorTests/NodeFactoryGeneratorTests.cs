@@ -369,10 +369,9 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
-                var description = nodeDescriptor.Name;
                 string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
                 string caseBlock = TestHelper.ExtractSwitchCase(getNodePortsMethod, nodeCase);
-                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
+                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
                 Assert.Contains($"return Get__{nodeDescriptor.TypeNameShortSanitized}__NodePorts(nodeId);", caseBlock);
             }
 
@@ -428,18 +427,18 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 string mtd = TestHelper.ExtractMethod(code, methodName);
                 Assert.False(String.IsNullOrEmpty(mtd), $"Method {methodName} not found in generated code.");
 
-                var nodeInputs = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
+                var nodePorts = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
 
-                foreach (var input in nodeInputs)
+                foreach (var port in nodePorts)
                 {
-                    bool isInputPort = input.Direction == FieldDirection.Input;
+                    bool isInputPort = port.Direction == FieldDirection.Input;
                     // Booleans print as "True" and "False" in .NET. Lowering the case turns them
                     // into the C# literals the generated code uses.
                     string fieldDirection = $"{isInputPort.ToString().ToLower()}";
 
-                    Assert.Contains($"new NodePortKey(nodeId, \"{input.FieldName}\", {fieldDirection})", mtd);
+                    Assert.Contains($"new NodePortKey(nodeId, \"{port.FieldName}\", {fieldDirection})", mtd);
 
-                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, input.FieldName);
+                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, port.FieldName);
 
                     // Argument 5 of NodePortInfo is the input flag: true for input ports, false
                     // for output ports.
@@ -460,16 +459,16 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 string mtd = TestHelper.ExtractMethod(code, methodName);
                 Assert.False(String.IsNullOrEmpty(mtd), $"Method {methodName} not found in generated code.");
 
-                var nodeInputs = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
+                var nodePorts = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
 
-                foreach (var input in nodeInputs)
+                foreach (var port in nodePorts)
                 {
-                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, input.FieldName);
+                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, port.FieldName);
 
                     // The value type is printed without "?"; nullability goes in the separate
                     // argument 2.
-                    Assert.Equal($"typeof({input.ValueType})", valueParameters.ElementAtOrDefault(1));
-                    Assert.Equal($"{input.IsNullableValueType.ToString().ToLower()}", valueParameters.ElementAtOrDefault(2));
+                    Assert.Equal($"typeof({port.ValueType})", valueParameters.ElementAtOrDefault(1));
+                    Assert.Equal($"{port.IsNullableValueType.ToString().ToLower()}", valueParameters.ElementAtOrDefault(2));
                 }
             }
         }
@@ -488,14 +487,14 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 string mtd = TestHelper.ExtractMethod(code, methodName);
                 Assert.False(String.IsNullOrEmpty(mtd), $"Method {methodName} not found in generated code.");
 
-                var nodeInputs = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
+                var nodePorts = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
 
-                foreach (var input in nodeInputs)
+                foreach (var port in nodePorts)
                 {
                     // A field without metadata counts as not required. The same default of false
                     // applies to disallowNullableOutput below.
-                    bool isRequired = input.Metadata?.IsRequired ?? false;
-                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, input.FieldName);
+                    bool isRequired = port.Metadata?.IsRequired ?? false;
+                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, port.FieldName);
                     Assert.Equal($"{isRequired.ToString().ToLower()}", valueParameters.ElementAtOrDefault(3));
                 }
             }
@@ -515,13 +514,13 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 string mtd = TestHelper.ExtractMethod(code, methodName);
                 Assert.False(String.IsNullOrEmpty(mtd), $"Method {methodName} not found in generated code.");
 
-                var nodeInputs = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
+                var nodePorts = node.Fields.Where(f => f.Direction == FieldDirection.Input || f.Direction == FieldDirection.Output);
 
-                foreach (var input in nodeInputs)
+                foreach (var port in nodePorts)
                 {
-                    bool disallowNullableOutput = input.Metadata?.DisallowNullableOutput ?? false;
+                    bool disallowNullableOutput = port.Metadata?.DisallowNullableOutput ?? false;
 
-                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, input.FieldName);
+                    var valueParameters = ExtractNodePortInfoParametersFromMethodCode(mtd, port.FieldName);
 
                     Assert.Equal($"{disallowNullableOutput.ToString().ToLower()}", valueParameters.ElementAtOrDefault(4));
                 }
@@ -590,11 +589,10 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
-                string description = nodeDescriptor.Name;
                 string nodeCase = NodeGeneratorHelper.GetNodeNameCaseString(nodeDescriptor);
 
                 string caseBlock = TestHelper.ExtractSwitchCase(readParameterValueMethod, nodeCase);
-                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
+                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
                 Assert.Contains($"return ReadParameterValueFrom__{nodeDescriptor.TypeNameShortSanitized}__Node(pipelineId, nodeType, nodeId, parameterName, valueString);", caseBlock);
             }
             
@@ -681,8 +679,8 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
         {
             var derivedModel = TestNodeModelFactory.CreateMultipleNodesModel();
             var code = NodeFactoryGenerator.Generate(derivedModel);
-            string readParameterValueMethod = TestHelper.ExtractMethod(code, "GetNodeOutputs");
-            Assert.False(String.IsNullOrEmpty(readParameterValueMethod), "ReadParameterValue method not found in generated code.");
+            string getNodeOutputsMethod = TestHelper.ExtractMethod(code, "GetNodeOutputs");
+            Assert.False(String.IsNullOrEmpty(getNodeOutputsMethod), "ReadParameterValue method not found in generated code.");
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
@@ -693,16 +691,15 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 string nodeCaseFirstPart = $"case {nodeDescriptor.TypeNameFull} t";
                 // The first colon after the case start ends the label. This holds only while the
                 // full type name contains no colon, as with a global:: qualifier.
-                var codePart = readParameterValueMethod.Substring(readParameterValueMethod.IndexOf(nodeCaseFirstPart, StringComparison.Ordinal)).Split(':')[0];
+                var codePart = getNodeOutputsMethod.Substring(getNodeOutputsMethod.IndexOf(nodeCaseFirstPart, StringComparison.Ordinal)).Split(':')[0];
                 var varName = codePart.Substring(nodeCaseFirstPart.Length);
-                string caseBlock = TestHelper.ExtractSwitchCase(readParameterValueMethod, codePart);
+                string caseBlock = TestHelper.ExtractSwitchCase(getNodeOutputsMethod, codePart);
 
-                var description = nodeDescriptor.Name;
-                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
+                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
                 Assert.Contains($"return Get__{nodeDescriptor.TypeNameShortSanitized}__NodeOutputs(nodeId, t{varName});", caseBlock);
             }
 
-            Assert.Contains($"default:" + Environment.NewLine + "                throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId);", readParameterValueMethod);
+            Assert.Contains($"default:" + Environment.NewLine + "                throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId);", getNodeOutputsMethod);
         }
 
 
@@ -756,24 +753,23 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
         {
             var derivedModel = TestNodeModelFactory.CreateMultipleNodesModel();
             var code = NodeFactoryGenerator.Generate(derivedModel);
-            string toCheck = TestHelper.ExtractMethod(code, "SetNodeParametersValues");
-            Assert.False(String.IsNullOrEmpty(toCheck), "SetNodeParametersValues method not found in generated code.");
+            string setNodeParametersValuesMethod = TestHelper.ExtractMethod(code, "SetNodeParametersValues");
+            Assert.False(String.IsNullOrEmpty(setNodeParametersValuesMethod), "SetNodeParametersValues method not found in generated code.");
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
                 string nodeCaseFirstPart = $"case {nodeDescriptor.TypeNameFull} t";
-                var codePart = toCheck.Substring(toCheck.IndexOf(nodeCaseFirstPart, StringComparison.Ordinal)).Split(':')[0];
+                var codePart = setNodeParametersValuesMethod.Substring(setNodeParametersValuesMethod.IndexOf(nodeCaseFirstPart, StringComparison.Ordinal)).Split(':')[0];
                 var varName = codePart.Substring(nodeCaseFirstPart.Length);
-                string caseBlock = TestHelper.ExtractSwitchCase(toCheck, codePart);
+                string caseBlock = TestHelper.ExtractSwitchCase(setNodeParametersValuesMethod, codePart);
 
-                var description = nodeDescriptor.Name;
-                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
+                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
 
                 var expectedCode = $"Set__{nodeDescriptor.TypeNameShortSanitized}__NodeParametersValues(t{varName}, nodeId, parameters);" + Environment.NewLine + "                break;";
                 Assert.Contains(expectedCode, caseBlock);
             }
 
-            Assert.Contains("default:" + Environment.NewLine + "                throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId);", toCheck);
+            Assert.Contains("default:" + Environment.NewLine + "                throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId);", setNodeParametersValuesMethod);
         }
 
 
@@ -811,13 +807,13 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 var tryGetValNameBlock = mtd.Substring(mtd.IndexOf($"if (parameters.TryGetValue(\"{parameter.FieldName}\", out var val", StringComparison.Ordinal))
                     .Split(Environment.NewLine)[0];
 
-                var fieldIdx = tryGetValNameBlock.Substring(tryGetValNameBlock.IndexOf("out var ", StringComparison.Ordinal))
+                var outVarToken = tryGetValNameBlock.Substring(tryGetValNameBlock.IndexOf("out var ", StringComparison.Ordinal))
                     .Split(')')[0];
 
                 // The token here looks like "out var val3". Skipping 11 characters, the length of
                 // "out var val", leaves just the numeric suffix the generator appended, so each
                 // parameter's pattern variables get a unique name.
-                var varNamePart = fieldIdx.Substring(11);
+                var varNamePart = outVarToken.Substring(11);
                 int varName = Int32.Parse(varNamePart);
 
                 var targetType = parameter.ValueType;
@@ -986,8 +982,7 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
 
                 string caseBlock = TestHelper.ExtractSwitchCase(getNodeTypeMethod, codePart);
 
-                var description = nodeDescriptor.Name;
-                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
+                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
                 Assert.Contains($"return {NodeGeneratorHelper.GetNodeName(nodeDescriptor, false)};", caseBlock);
             }
 
@@ -1008,25 +1003,24 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
         {
             var derivedModel = TestNodeModelFactory.CreateMultipleNodesModel();
             var code = NodeFactoryGenerator.Generate(derivedModel);
-            string toCheck = TestHelper.ExtractMethod(code, "ConnectPorts");
-            Assert.False(String.IsNullOrEmpty(toCheck), "ConnectPorts method not found in generated code.");
+            string connectPortsMethod = TestHelper.ExtractMethod(code, "ConnectPorts");
+            Assert.False(String.IsNullOrEmpty(connectPortsMethod), "ConnectPorts method not found in generated code.");
 
             foreach (var nodeDescriptor in derivedModel.Nodes)
             {
                 string nodeCaseFirstPart = $"case {nodeDescriptor.TypeNameFull} t";
-                var codePart = toCheck.Substring(toCheck.IndexOf(nodeCaseFirstPart, StringComparison.Ordinal)).Split(':')[0];
+                var codePart = connectPortsMethod.Substring(connectPortsMethod.IndexOf(nodeCaseFirstPart, StringComparison.Ordinal)).Split(':')[0];
                 var varName = codePart.Substring(nodeCaseFirstPart.Length);
 
-                string caseBlock = TestHelper.ExtractSwitchCase(toCheck, codePart);
+                string caseBlock = TestHelper.ExtractSwitchCase(connectPortsMethod, codePart);
 
-                var description = nodeDescriptor.Name;
-                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {description} not found.");
+                Assert.False(String.IsNullOrEmpty(caseBlock), $"Case block for node {nodeDescriptor.Name} not found.");
 
-                var last = $"Connect__{nodeDescriptor.TypeNameShortSanitized}__NodePorts(pipelineId, t{varName}, nodeId, inputs, createdNodes);" + Environment.NewLine + "                break;";
-                Assert.Contains(last, caseBlock);
+                var expectedCode = $"Connect__{nodeDescriptor.TypeNameShortSanitized}__NodePorts(pipelineId, t{varName}, nodeId, inputs, createdNodes);" + Environment.NewLine + "                break;";
+                Assert.Contains(expectedCode, caseBlock);
             }
 
-            Assert.Contains("default:" + Environment.NewLine + "                throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId);", toCheck);
+            Assert.Contains("default:" + Environment.NewLine + "                throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId);", connectPortsMethod);
         }
 
 
@@ -1170,9 +1164,9 @@ namespace NodePipeline.Engine.Tests.CodeGeneratorTests
                 // met.
                 var fieldType = field.IsValueReferenceType ? "Class" : "Struct";
 
-                var structText = $"ConnectPorts{fieldType}(pipelineId, nodeId, \"{descriptor.TypeNameShort}\", node.{field.PropertyName}, nameof(node.{field.PropertyName}), inputs, \"{field.FieldName}\", createdNodes";
+                var connectPortsCallText = $"ConnectPorts{fieldType}(pipelineId, nodeId, \"{descriptor.TypeNameShort}\", node.{field.PropertyName}, nameof(node.{field.PropertyName}), inputs, \"{field.FieldName}\", createdNodes";
 
-                Assert.Contains(structText, mtd);
+                Assert.Contains(connectPortsCallText, mtd);
             }
         }
 

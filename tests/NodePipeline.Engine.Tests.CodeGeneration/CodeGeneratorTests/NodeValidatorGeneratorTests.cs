@@ -159,13 +159,13 @@ public class NodeValidatorGeneratorTests
         // Counts how often each node appears in the model loop, so a node listed twice would show
         // up as a count above one.
         var distinctMethodCallReferences = new Dictionary<NodeDescriptor, int>();
-        var method = "ValidateNode";
+        var methodName = "ValidateNode";
 
         // Act
         var generatedCode = NodeValidatorGenerator.Generate(nodesModel);
         // Only the ValidateNode body is searched, so the same text in a helper method cannot
         // satisfy the asserts below.
-        var validateNodeMethod = TestHelper.ExtractMethod(generatedCode, method);
+        var validateNodeMethod = TestHelper.ExtractMethod(generatedCode, methodName);
 
         // Assert
         var variation1 = "var node = nodeFactory.CreateNode(pipelineId, nodeConfig);" + Environment.NewLine +
@@ -287,14 +287,14 @@ public class NodeValidatorGeneratorTests
                     method.IndexOf("=", indexEnd, StringComparison.Ordinal) -
                     (indexEnd + "var r".Length)).Trim());
 
-                var c = $"var r{variableIndex} = CheckRequiredNodeParameter(nodeId, node.{property.PropertyName}, \"{property.FieldName}\", cultureInfo);";
+                var expectedStatement = $"var r{variableIndex} = CheckRequiredNodeParameter(nodeId, node.{property.PropertyName}, \"{property.FieldName}\", cultureInfo);";
 
                 // Result variables are numbered from one, so zero or a negative value means the
                 // declaration was misread.
                 Assert.True(variableIndex > 0);
                 // Rebuilds the full statement from the parsed index, which confirms that the
                 // result variable and the call sit on one statement.
-                Assert.Contains(c, method);
+                Assert.Contains(expectedStatement, method);
             }
         }
     }
@@ -364,13 +364,13 @@ public class NodeValidatorGeneratorTests
         var method3 = TestHelper.ExtractMethod(generated, GetMethodName(nodeDescriptor));
         var property3 = nodeDescriptor.Fields.First(q => q.PropertyName == "Parameter1");
 
-        var propertyLengthValidatorCall2 = GetValidatorCall(property2);
-        var propertyLengthValidatorCall1 = GetValidatorCall(property);
-        var propertyLengthValidatorCall3 = GetValidatorCall(property3);
+        var numberRangeValidatorCall2 = GetValidatorCall(property2);
+        var numberRangeValidatorCall1 = GetValidatorCall(property);
+        var numberRangeValidatorCall3 = GetValidatorCall(property3);
 
         // Assert
-        Assert.Contains(propertyLengthValidatorCall2, method2);
-        Assert.Contains(propertyLengthValidatorCall1, method);
-        Assert.Contains(propertyLengthValidatorCall3, method3);
+        Assert.Contains(numberRangeValidatorCall2, method2);
+        Assert.Contains(numberRangeValidatorCall1, method);
+        Assert.Contains(numberRangeValidatorCall3, method3);
     }
 }

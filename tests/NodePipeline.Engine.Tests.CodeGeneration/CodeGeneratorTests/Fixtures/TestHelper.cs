@@ -75,8 +75,7 @@ internal static class TestHelper
         int caseEndIndex = nextCaseIndex != -1 
             ? defaultCaseIndex != -1 ? Math.Min(nextCaseIndex, defaultCaseIndex) : nextCaseIndex 
             : defaultCaseIndex != -1 ? defaultCaseIndex : switchBody.Length;
-        string caseBlock = switchBody.Substring(caseStartInBody, caseEndIndex - caseStartInBody).Trim();
-        return caseBlock;
+        return switchBody.Substring(caseStartInBody, caseEndIndex - caseStartInBody).Trim();
     }
 
     /// <summary>
@@ -85,9 +84,9 @@ internal static class TestHelper
     /// </summary>
     internal static NodeModelBuilder.NodesModel GetNodeModel(string factoryMethodName)
     {
-        MethodInfo? key = typeof(TestNodeModelFactory).GetMethod(factoryMethodName, BindingFlags.Static | BindingFlags.NonPublic, Type.EmptyTypes);
-        if (key == null) throw new Exception($"Method {factoryMethodName} was not found in TestNodeModelFactory");
-        return key.Invoke(null, null) as NodeModelBuilder.NodesModel ?? throw new Exception("Method result is not NodeModelBuilder.NodesModel");
+        MethodInfo? factoryMethod = typeof(TestNodeModelFactory).GetMethod(factoryMethodName, BindingFlags.Static | BindingFlags.NonPublic, Type.EmptyTypes);
+        if (factoryMethod == null) throw new Exception($"Method {factoryMethodName} was not found in TestNodeModelFactory");
+        return factoryMethod.Invoke(null, null) as NodeModelBuilder.NodesModel ?? throw new Exception("Method result is not NodeModelBuilder.NodesModel");
     }
 
     /// <summary>
