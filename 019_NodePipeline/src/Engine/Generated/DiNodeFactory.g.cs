@@ -36,8 +36,8 @@ public class DiNodeFactory : INodeFactory
     
     private void InitializeNodeFactories()
     {
-    _nodeFactory.NodeFactories.Add(NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"), () => _serviceProvider.GetRequiredService<global::NodePipeline.Application.Nodes.FileImageSource2Node>());
-    _nodeFactory.NodeFactories.Add(NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"), () => _serviceProvider.GetRequiredService<global::NodePipeline.Application.Nodes.SaveImage2Node>());
+    _nodeFactory.NodeFactories.Add(NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"), () => _serviceProvider.GetRequiredService<global::NodePipeline.Application.Nodes.FileImageSource2Node>());
+    _nodeFactory.NodeFactories.Add(NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"), () => _serviceProvider.GetRequiredService<global::NodePipeline.Application.Nodes.SaveImage2Node>());
 
     }
 

@@ -42,25 +42,25 @@ public sealed class GeneratedNodeFactory : INodeFactory
         }
 
         // Cases compare against the trimmed type name, so the configured Type must equal what
-        // NodeNamePrefixSettings.TrimNodeType yields, not the full class name.
+        // NodeNamePrefixSettings.TrimNodeName yields, not the full class name.
         switch (config.Type)
         {
             // FileImageSource2 has no built-in construction; it can only be created when a factory
             // for its type name is registered in NodeFactories.
-            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"):
+            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"):
                 throw new NodeCanNotBeInitializedWithoutFactoryException(pipelineId, config.Type, config.Id);
-            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource"):
+            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource"):
                 node = new FileImageSourceNode();
                 break;
-            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.GaussianBlur"):
+            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.GaussianBlur"):
                 node = new GaussianBlurNode();
                 break;
-            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.MaskApply"):
+            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.MaskApply"):
                 node = new MaskApplyNode();
                 break;
             // SaveImage2 likewise needs a registered factory; without one the type is known but
             // cannot be built.
-            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"):
+            case var _ when config.Type == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"):
                 throw new NodeCanNotBeInitializedWithoutFactoryException(pipelineId, config.Type, config.Id);
             // SaveImageNode is configured under the fixed name "FileImageDestination" rather than
             // a trimmed class name; GetNodeType, GetParameterCodes, ReadParameterValue,
@@ -119,8 +119,8 @@ public sealed class GeneratedNodeFactory : INodeFactory
         node.Output = new NodeField<ImageBuffer>
         {
             Name = "Output",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.OUT),
-            Direction = FieldDirection.OUT
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.Output),
+            Direction = FieldDirection.Output
         };
     }
     private static void Initialize__NodePipeline_Application_Nodes_FileImageSourceNode__NodeFields(FileImageSourceNode node, string nodeId)
@@ -128,20 +128,20 @@ public sealed class GeneratedNodeFactory : INodeFactory
         node.FileName = new NodeField<string>
         {
             Name = "FileName",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "FileName", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "FileName", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
         node.Extension = new NodeField<string>
         {
             Name = "Extension",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Extension", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Extension", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
         node.Directory = new NodeField<string>
         {
             Name = "Directory",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Directory", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Directory", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
         // Output is nullable here, unlike the ImageBuffer inputs of the other nodes; wiring it
         // into GaussianBlur.Input therefore goes through the nullable-source branch of
@@ -149,16 +149,16 @@ public sealed class GeneratedNodeFactory : INodeFactory
         node.Output = new NodeField<ImageBuffer?>
         {
             Name = "Output",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.OUT),
-            Direction = FieldDirection.OUT
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.Output),
+            Direction = FieldDirection.Output
         };
         // ImageLoaded is a bool output, which is the only shown source that matches MaskApply's
         // bool HasMask input.
         node.ImageLoaded = new NodeField<bool>
         {
             Name = "ImageLoaded",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "ImageLoaded", FieldDirection.OUT),
-            Direction = FieldDirection.OUT
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "ImageLoaded", FieldDirection.Output),
+            Direction = FieldDirection.Output
         };
     }
     private static void Initialize__NodePipeline_Application_Nodes_GaussianBlurNode__NodeFields(GaussianBlurNode node, string nodeId)
@@ -166,20 +166,20 @@ public sealed class GeneratedNodeFactory : INodeFactory
         node.Input = new NodeField<ImageBuffer>
         {
             Name = "Input",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Input", FieldDirection.IN),
-            Direction = FieldDirection.IN
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Input", FieldDirection.Input),
+            Direction = FieldDirection.Input
         };
         node.Radius = new NodeField<int>
         {
             Name = "Radius",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Radius", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Radius", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
         node.Output = new NodeField<ImageBuffer>
         {
             Name = "Output",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.OUT),
-            Direction = FieldDirection.OUT
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.Output),
+            Direction = FieldDirection.Output
         };
     }
     private static void Initialize__NodePipeline_Application_Nodes_MaskApplyNode__NodeFields(MaskApplyNode node, string nodeId)
@@ -187,34 +187,34 @@ public sealed class GeneratedNodeFactory : INodeFactory
         node.InputImage = new NodeField<ImageBuffer>
         {
             Name = "InputImage",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "InputImage", FieldDirection.IN),
-            Direction = FieldDirection.IN
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "InputImage", FieldDirection.Input),
+            Direction = FieldDirection.Input
         };
         node.Mask = new NodeField<ImageBuffer>
         {
             Name = "Mask",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Mask", FieldDirection.IN),
-            Direction = FieldDirection.IN
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Mask", FieldDirection.Input),
+            Direction = FieldDirection.Input
         };
         // HasMask is an input, not a setting, so its value comes from a connected output and never
         // from parameters.
         node.HasMask = new NodeField<bool>
         {
             Name = "HasMask",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "HasMask", FieldDirection.IN),
-            Direction = FieldDirection.IN
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "HasMask", FieldDirection.Input),
+            Direction = FieldDirection.Input
         };
         node.Mode = new NodeField<MaskMode>
         {
             Name = "Mode",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Mode", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Mode", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
         node.OutputImage = new NodeField<ImageBuffer>
         {
             Name = "OutputImage",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "OutputImage", FieldDirection.OUT),
-            Direction = FieldDirection.OUT
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "OutputImage", FieldDirection.Output),
+            Direction = FieldDirection.Output
         };
     }
     private static void Initialize__NodePipeline_Application_Nodes_SaveImage2Node__NodeFields(SaveImage2Node node, string nodeId)
@@ -222,8 +222,8 @@ public sealed class GeneratedNodeFactory : INodeFactory
         node.Input = new NodeField<ImageBuffer>
         {
             Name = "Input",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Input", FieldDirection.IN),
-            Direction = FieldDirection.IN
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Input", FieldDirection.Input),
+            Direction = FieldDirection.Input
         };
     }
     private static void Initialize__NodePipeline_Application_Nodes_SaveImageNode__NodeFields(SaveImageNode node, string nodeId)
@@ -234,26 +234,26 @@ public sealed class GeneratedNodeFactory : INodeFactory
         node.Input = new NodeField<ImageBuffer>
         {
             Name = "input",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "input", FieldDirection.IN),
-            Direction = FieldDirection.IN
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "input", FieldDirection.Input),
+            Direction = FieldDirection.Input
         };
         node.FileName = new NodeField<string>
         {
             Name = "FileName",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "FileName", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "FileName", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
         node.Extension = new NodeField<string>
         {
             Name = "Extension",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Extension", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Extension", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
         node.Directory = new NodeField<string>
         {
             Name = "Directory",
-            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Directory", FieldDirection.CONFIG),
-            Direction = FieldDirection.CONFIG
+            Code = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Directory", FieldDirection.Parameter),
+            Direction = FieldDirection.Parameter
         };
     }
 
@@ -262,15 +262,15 @@ public sealed class GeneratedNodeFactory : INodeFactory
     {
         switch (nodeType)
         {
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"):
                 return GetParameterCodesFor__NodePipeline_Application_Nodes_FileImageSource2Node__Node();
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource"):
                 return GetParameterCodesFor__NodePipeline_Application_Nodes_FileImageSourceNode__Node();
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.GaussianBlur"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.GaussianBlur"):
                 return GetParameterCodesFor__NodePipeline_Application_Nodes_GaussianBlurNode__Node();
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.MaskApply"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.MaskApply"):
                 return GetParameterCodesFor__NodePipeline_Application_Nodes_MaskApplyNode__Node();
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"):
                 return GetParameterCodesFor__NodePipeline_Application_Nodes_SaveImage2Node__Node();
             case "FileImageDestination":
                 return GetParameterCodesFor__NodePipeline_Application_Nodes_SaveImageNode__Node();
@@ -286,7 +286,7 @@ public sealed class GeneratedNodeFactory : INodeFactory
         yield break;
     }
     /// <summary>
-    /// Lists only CONFIG fields; IN and OUT ports are reported by GetNodePorts instead.
+    /// Lists only Parameter fields; Input and Output ports are reported by GetNodePorts instead.
     /// </summary>
     private IEnumerable<string> GetParameterCodesFor__NodePipeline_Application_Nodes_FileImageSourceNode__Node()
     {
@@ -330,15 +330,15 @@ public sealed class GeneratedNodeFactory : INodeFactory
     {
         switch (nodeType)
         {
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"):
                 return ReadParameterValueFrom__NodePipeline_Application_Nodes_FileImageSource2Node__Node(pipelineId, nodeType, nodeId, parameterName, valueString);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource"):
                 return ReadParameterValueFrom__NodePipeline_Application_Nodes_FileImageSourceNode__Node(pipelineId, nodeType, nodeId, parameterName, valueString);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.GaussianBlur"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.GaussianBlur"):
                 return ReadParameterValueFrom__NodePipeline_Application_Nodes_GaussianBlurNode__Node(pipelineId, nodeType, nodeId, parameterName, valueString);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.MaskApply"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.MaskApply"):
                 return ReadParameterValueFrom__NodePipeline_Application_Nodes_MaskApplyNode__Node(pipelineId, nodeType, nodeId, parameterName, valueString);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"):
                 return ReadParameterValueFrom__NodePipeline_Application_Nodes_SaveImage2Node__Node(pipelineId, nodeType, nodeId, parameterName, valueString);
             case "FileImageDestination":
                 return ReadParameterValueFrom__NodePipeline_Application_Nodes_SaveImageNode__Node(pipelineId, nodeType, nodeId, parameterName, valueString);
@@ -460,15 +460,15 @@ public sealed class GeneratedNodeFactory : INodeFactory
         switch (nodeType)
         {
 
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"):
                 return Get__NodePipeline_Application_Nodes_FileImageSource2Node__NodePorts(nodeId);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource"):
                 return Get__NodePipeline_Application_Nodes_FileImageSourceNode__NodePorts(nodeId);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.GaussianBlur"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.GaussianBlur"):
                 return Get__NodePipeline_Application_Nodes_GaussianBlurNode__NodePorts(nodeId);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.MaskApply"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.MaskApply"):
                 return Get__NodePipeline_Application_Nodes_MaskApplyNode__NodePorts(nodeId);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"):
                 return Get__NodePipeline_Application_Nodes_SaveImage2Node__NodePorts(nodeId);
             case "FileImageDestination":
                 return Get__NodePipeline_Application_Nodes_SaveImageNode__NodePorts(nodeId);
@@ -484,8 +484,8 @@ public sealed class GeneratedNodeFactory : INodeFactory
         };
     }
     /// <summary>
-    /// Only IN and OUT fields appear as ports; FileName, Extension and Directory are settings and
-    /// are absent here.
+    /// Only Input and Output fields appear as ports; FileName, Extension and Directory are settings
+    /// and are absent here.
     /// </summary>
     private static Dictionary<NodePortKey, NodePortInfo> Get__NodePipeline_Application_Nodes_FileImageSourceNode__NodePorts(string nodeId)
     {
@@ -561,26 +561,26 @@ public sealed class GeneratedNodeFactory : INodeFactory
     private IReadOnlyDictionary<string, object?> Get__NodePipeline_Application_Nodes_FileImageSource2Node__NodeOutputs(string nodeId, FileImageSource2Node node)
     {
         var outputs = new Dictionary<string, object?>();
-        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.OUT)] = node.Output;
+        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.Output)] = node.Output;
         return outputs;
     }
     private IReadOnlyDictionary<string, object?> Get__NodePipeline_Application_Nodes_FileImageSourceNode__NodeOutputs(string nodeId, FileImageSourceNode node)
     {
         var outputs = new Dictionary<string, object?>();
-        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.OUT)] = node.Output;
-        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "ImageLoaded", FieldDirection.OUT)] = node.ImageLoaded;
+        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.Output)] = node.Output;
+        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "ImageLoaded", FieldDirection.Output)] = node.ImageLoaded;
         return outputs;
     }
     private IReadOnlyDictionary<string, object?> Get__NodePipeline_Application_Nodes_GaussianBlurNode__NodeOutputs(string nodeId, GaussianBlurNode node)
     {
         var outputs = new Dictionary<string, object?>();
-        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.OUT)] = node.Output;
+        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "Output", FieldDirection.Output)] = node.Output;
         return outputs;
     }
     private IReadOnlyDictionary<string, object?> Get__NodePipeline_Application_Nodes_MaskApplyNode__NodeOutputs(string nodeId, MaskApplyNode node)
     {
         var outputs = new Dictionary<string, object?>();
-        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "OutputImage", FieldDirection.OUT)] = node.OutputImage;
+        outputs[NodeFieldCodeGenerator.GenerateFieldCode(nodeId, "OutputImage", FieldDirection.Output)] = node.OutputImage;
         return outputs;
     }
     /// <summary>
@@ -664,7 +664,7 @@ public sealed class GeneratedNodeFactory : INodeFactory
         var fromOutputs = GetNodeOutputs(pipelineId, fromNodeId, fromNode);
         // Example: source id "blur1" and port "Output" give the same code the blur node's Output
         // field received at initialization, which is the key in fromOutputs.
-        var fromOutputName = NodeFieldCodeGenerator.GenerateFieldCode(fromNodeId, fromPortName, FieldDirection.OUT);
+        var fromOutputName = NodeFieldCodeGenerator.GenerateFieldCode(fromNodeId, fromPortName, FieldDirection.Output);
         if (!fromOutputs.TryGetValue(fromOutputName, out var fromOutputObj))
             throw new OutputPortNotFoundException(pipelineId, fromPortName, fromNodeId, nodeId);
 
@@ -774,9 +774,9 @@ public sealed class GeneratedNodeFactory : INodeFactory
 
         // A non-nullable source into a nullable input can always be widened, so no restriction
         // applies.
-        if (connectionInfo.OutputFieldObj is INodeField<T> nullSrc && nodeInput is INodeField<T?> nullDst)
+        if (connectionInfo.OutputFieldObj is INodeField<T> nonNullSrc && nodeInput is INodeField<T?> nullDst)
         {
-            PortConnector.ConnectRuntimeToNullableStruct(nullSrc, nullDst);
+            PortConnector.ConnectRuntimeToNullableStruct(nonNullSrc, nullDst);
             return;
         }
 
@@ -824,10 +824,9 @@ public sealed class GeneratedNodeFactory : INodeFactory
             return;
         }
 
-        if (connectionInfo.OutputFieldObj is INodeField<T> nullSrc && nodeInput is not null)
+        if (connectionInfo.OutputFieldObj is INodeField<T> nonNullSrc && nodeInput is not null)
         {
-            var nullDst = nodeInput;
-            PortConnector.ConnectRuntimeToNullableClass(nullSrc, nullDst);
+            PortConnector.ConnectRuntimeToNullableClass(nonNullSrc, nodeInput);
             return;
         }
 
@@ -879,15 +878,15 @@ public sealed class GeneratedNodeFactory : INodeFactory
     {
         switch (nodeType)
         {
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"):
                 return GetParameterDefaultValueFor__NodePipeline_Application_Nodes_FileImageSource2Node__Node(parameterName);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource"):
                 return GetParameterDefaultValueFor__NodePipeline_Application_Nodes_FileImageSourceNode__Node(parameterName);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.GaussianBlur"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.GaussianBlur"):
                 return GetParameterDefaultValueFor__NodePipeline_Application_Nodes_GaussianBlurNode__Node(parameterName);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.MaskApply"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.MaskApply"):
                 return GetParameterDefaultValueFor__NodePipeline_Application_Nodes_MaskApplyNode__Node(parameterName);
-            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"):
+            case var _ when nodeType == NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"):
                 return GetParameterDefaultValueFor__NodePipeline_Application_Nodes_SaveImage2Node__Node(parameterName);
             case "FileImageDestination":
                 return GetParameterDefaultValueFor__NodePipeline_Application_Nodes_SaveImageNode__Node(parameterName);
@@ -1110,11 +1109,11 @@ public sealed class GeneratedNodeFactory : INodeFactory
     {
         return node switch
         {
-            FileImageSource2Node => NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"),
-            FileImageSourceNode => NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource"),
-            GaussianBlurNode => NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.GaussianBlur"),
-            MaskApplyNode => NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.MaskApply"),
-            SaveImage2Node => NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"),
+            FileImageSource2Node => NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"),
+            FileImageSourceNode => NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource"),
+            GaussianBlurNode => NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.GaussianBlur"),
+            MaskApplyNode => NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.MaskApply"),
+            SaveImage2Node => NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"),
             SaveImageNode => "FileImageDestination",
             _ => throw new NodeNotFoundException(pipelineId, node.GetType().Name, nodeId)
         };

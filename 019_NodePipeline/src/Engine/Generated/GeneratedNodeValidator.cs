@@ -42,24 +42,24 @@ namespace NodePipeline.Engine.Generated
       // Flattens every node's input connections into one map keyed by "nodeId_portName".
       // ToDictionary throws on duplicate keys. For example, node "a_b" with port "c" and node "a"
       // with port "b_c" both give "a_b_c".
-      Dictionary<string, InputSource> source = allNodes.SelectMany(q => q.Inputs.Select(x => new KeyValuePair<string, InputSource>(GetNodeInputKey(q.Id, x.Key), x.Value))).ToDictionary(q => q.Key, q => q.Value);
+      Dictionary<string, InputSource> nodeConnections = allNodes.SelectMany(q => q.Inputs.Select(x => new KeyValuePair<string, InputSource>(GetNodeInputKey(q.Id, x.Key), x.Value))).ToDictionary(q => q.Key, q => q.Value);
       IReadOnlyDictionary<NodePortKey, NodePortInfo> ports = GetAllPorts(pipelineId, nodeFactory, allNodes);
       // Dispatches on the runtime node type. Each case tests the exact generated class, and any
       // type without a case is rejected.
       switch (node)
       {
         case Application.Nodes.FileImageSource2Node fileImageSource2Node:
-          return Validate__NodePipeline_Application_Nodes_FileImageSource2Node__Node(pipelineId, nodeFactory, fileImageSource2Node, nodeConfig.Id, source, ports, cultureInfo);
+          return Validate__NodePipeline_Application_Nodes_FileImageSource2Node__Node(pipelineId, nodeFactory, fileImageSource2Node, nodeConfig.Id, nodeConnections, ports, cultureInfo);
         case Application.Nodes.FileImageSourceNode fileImageSourceNode:
-          return Validate__NodePipeline_Application_Nodes_FileImageSourceNode__Node(pipelineId, nodeFactory, fileImageSourceNode, nodeConfig.Id, source, ports, cultureInfo);
+          return Validate__NodePipeline_Application_Nodes_FileImageSourceNode__Node(pipelineId, nodeFactory, fileImageSourceNode, nodeConfig.Id, nodeConnections, ports, cultureInfo);
         case Application.Nodes.GaussianBlurNode gaussianBlurNode:
-          return Validate__NodePipeline_Application_Nodes_GaussianBlurNode__Node(pipelineId, nodeFactory, gaussianBlurNode, nodeConfig.Id, source, ports, cultureInfo);
+          return Validate__NodePipeline_Application_Nodes_GaussianBlurNode__Node(pipelineId, nodeFactory, gaussianBlurNode, nodeConfig.Id, nodeConnections, ports, cultureInfo);
         case Application.Nodes.MaskApplyNode maskApplyNode:
-          return Validate__NodePipeline_Application_Nodes_MaskApplyNode__Node(pipelineId, nodeFactory, maskApplyNode, nodeConfig.Id, source, ports, cultureInfo);
+          return Validate__NodePipeline_Application_Nodes_MaskApplyNode__Node(pipelineId, nodeFactory, maskApplyNode, nodeConfig.Id, nodeConnections, ports, cultureInfo);
         case Application.Nodes.SaveImage2Node saveImage2Node:
-          return Validate__NodePipeline_Application_Nodes_SaveImage2Node__Node(pipelineId, nodeFactory, saveImage2Node, nodeConfig.Id, source, ports, cultureInfo);
+          return Validate__NodePipeline_Application_Nodes_SaveImage2Node__Node(pipelineId, nodeFactory, saveImage2Node, nodeConfig.Id, nodeConnections, ports, cultureInfo);
         case Application.Nodes.SaveImageNode saveImageNode:
-          return Validate__NodePipeline_Application_Nodes_SaveImageNode__Node(pipelineId, nodeFactory, saveImageNode, nodeConfig.Id, source, ports, cultureInfo);
+          return Validate__NodePipeline_Application_Nodes_SaveImageNode__Node(pipelineId, nodeFactory, saveImageNode, nodeConfig.Id, nodeConnections, ports, cultureInfo);
         default:
           throw new UnknownNodeTypeException(nodeConfig.Type, nodeConfig.Id);
       }
@@ -77,8 +77,8 @@ namespace NodePipeline.Engine.Generated
       var nodeFieldValidationsResult = new Dictionary<string, List<NodeFieldValidationResult>>();
       Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults;
       // This node has no parameter checks, so only the port result decides the outcome.
-      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource2"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
-      return nodePortResult != ValidationResult.Error ? SuccessNodeValidationResult(nodePortResult == ValidationResult.Warning, nodeFieldValidationsResult, inputPortValidationResults) : GetErrorValidationResult(ValidationResult.Error, nodeId, nodeFieldValidationsResult, inputPortValidationResults, cultureInfo);
+      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource2"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
+      return nodePortResult != ValidationResult.HasErrors ? SuccessNodeValidationResult(nodePortResult == ValidationResult.HasWarnings, nodeFieldValidationsResult, inputPortValidationResults) : GetErrorValidationResult(ValidationResult.HasErrors, nodeId, nodeFieldValidationsResult, inputPortValidationResults, cultureInfo);
     }
 
     private NodeValidationResult Validate__NodePipeline_Application_Nodes_FileImageSourceNode__Node(
@@ -90,8 +90,8 @@ namespace NodePipeline.Engine.Generated
       IReadOnlyDictionary<NodePortKey, NodePortInfo> ports,
       CultureInfo cultureInfo)
     {
-      var result1 = ValidationResult.Success;
-      var dictionary = new Dictionary<string, List<NodeFieldValidationResult>>()
+      var validationResult = ValidationResult.Valid;
+      var fieldResults = new Dictionary<string, List<NodeFieldValidationResult>>()
       {
         {
           "FileName",
@@ -109,33 +109,33 @@ namespace NodePipeline.Engine.Generated
       // The minimum length is 1 and there is no maximum. The required-value check that follows
       // adds its own separate result for null values.
       var field1ValidationResult = new StringLengthValidator(PipelineLocalizationProvider, new int?(1), new int?()).Validate(node.FileName);
-      dictionary["FileName"].Add(field1ValidationResult);
-      UpdateValidationResult(field1ValidationResult.Result, ref result1);
+      fieldResults["FileName"].Add(field1ValidationResult);
+      UpdateValidationResult(field1ValidationResult.Result, ref validationResult);
       NodeFieldValidationResult field1Result1 = CheckRequiredNodeParameter(nodeId, node.FileName, "FileName", cultureInfo);
-      dictionary["FileName"].Add(field1Result1);
-      UpdateValidationResult(field1Result1.Result, ref result1);
+      fieldResults["FileName"].Add(field1Result1);
+      UpdateValidationResult(field1Result1.Result, ref validationResult);
       // Extension must be between 1 and 10 characters.
       var field2ValidationResult = new StringLengthValidator(PipelineLocalizationProvider, new int?(1), new int?(10)).Validate(node.Extension);
-      dictionary["Extension"].Add(field2ValidationResult);
-      UpdateValidationResult(field2ValidationResult.Result, ref result1);
+      fieldResults["Extension"].Add(field2ValidationResult);
+      UpdateValidationResult(field2ValidationResult.Result, ref validationResult);
       NodeFieldValidationResult field2Result1 = CheckRequiredNodeParameter(nodeId, node.Extension, "Extension", cultureInfo);
-      dictionary["Extension"].Add(field2Result1);
-      UpdateValidationResult(field2Result1.Result, ref result1);
+      fieldResults["Extension"].Add(field2Result1);
+      UpdateValidationResult(field2Result1.Result, ref validationResult);
       var field3ValidationResult = new StringLengthValidator(PipelineLocalizationProvider, new int?(1), new int?()).Validate(node.Directory);
-      dictionary["Directory"].Add(field3ValidationResult);
-      UpdateValidationResult(field3ValidationResult.Result, ref result1);
+      fieldResults["Directory"].Add(field3ValidationResult);
+      UpdateValidationResult(field3ValidationResult.Result, ref validationResult);
       NodeFieldValidationResult field3Result1 = CheckRequiredNodeParameter(nodeId, node.Directory, "Directory", cultureInfo);
-      dictionary["Directory"].Add(field3Result1);
-      UpdateValidationResult(field3Result1.Result, ref result1);
+      fieldResults["Directory"].Add(field3Result1);
+      UpdateValidationResult(field3Result1.Result, ref validationResult);
       Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults;
-      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.FileImageSource"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
-      // The flag is taken before the port result is merged in. It is false when either the fields
-      // or the ports produced an Error.
-      bool flag = result1 != ValidationResult.Error && nodePortResult != ValidationResult.Error;
-      UpdateValidationResult(nodePortResult, ref result1);
+      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.FileImageSource"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
+      // The isValid flag is taken before the port result is merged in. It is false when either
+      // the fields or the ports produced an Error.
+      bool isValid = validationResult != ValidationResult.HasErrors && nodePortResult != ValidationResult.HasErrors;
+      UpdateValidationResult(nodePortResult, ref validationResult);
       // The user-defined node validator runs only when no field or port check failed. It receives
       // the raw field values together with the per-field and per-port results collected so far.
-      return flag ? GetNodeValidator(typeof (Application.FileImageSourceNodeValidator)).Validate(new Dictionary<string, object>()
+      return isValid ? GetNodeValidator(typeof (Application.FileImageSourceNodeValidator)).Validate(new Dictionary<string, object>()
       {
         {
           "FileName",
@@ -149,7 +149,7 @@ namespace NodePipeline.Engine.Generated
           "Directory",
           node.Directory.Value
         }
-      }, dictionary, inputPortValidationResults) : GetErrorValidationResult(result1, nodeId, dictionary, inputPortValidationResults, cultureInfo);
+      }, fieldResults, inputPortValidationResults) : GetErrorValidationResult(validationResult, nodeId, fieldResults, inputPortValidationResults, cultureInfo);
     }
 
     private NodeValidationResult Validate__NodePipeline_Application_Nodes_GaussianBlurNode__Node(
@@ -161,8 +161,8 @@ namespace NodePipeline.Engine.Generated
       IReadOnlyDictionary<NodePortKey, NodePortInfo> ports,
       CultureInfo cultureInfo)
     {
-      var result1 = ValidationResult.Success;
-      var dictionary = new Dictionary<string, List<NodeFieldValidationResult>>()
+      var validationResult = ValidationResult.Valid;
+      var fieldResults = new Dictionary<string, List<NodeFieldValidationResult>>()
       {
         {
           "Radius",
@@ -171,15 +171,15 @@ namespace NodePipeline.Engine.Generated
       };
       // The allowed radius range is 0 to 300.
       var field1ValidationResult = new NumberRangeValidator<int>(PipelineLocalizationProvider, new int?(0), new int?(300)).Validate(node.Radius);
-      dictionary["Radius"].Add(field1ValidationResult);
-      UpdateValidationResult(field1ValidationResult.Result, ref result1);
+      fieldResults["Radius"].Add(field1ValidationResult);
+      UpdateValidationResult(field1ValidationResult.Result, ref validationResult);
       Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults;
-      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.GaussianBlur"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
-      bool flag = result1 != ValidationResult.Error && nodePortResult != ValidationResult.Error;
-      UpdateValidationResult(nodePortResult, ref result1);
-      // The Warning check on result1 already covers port warnings, because the port result was
-      // merged into result1 just above.
-      return flag ? SuccessNodeValidationResult(result1 == ValidationResult.Warning || nodePortResult == ValidationResult.Warning, dictionary, inputPortValidationResults) : GetErrorValidationResult(result1, nodeId, dictionary, inputPortValidationResults, cultureInfo);
+      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.GaussianBlur"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
+      bool isValid = validationResult != ValidationResult.HasErrors && nodePortResult != ValidationResult.HasErrors;
+      UpdateValidationResult(nodePortResult, ref validationResult);
+      // The Warning check on validationResult already covers port warnings, because the port
+      // result was merged into validationResult just above.
+      return isValid ? SuccessNodeValidationResult(validationResult == ValidationResult.HasWarnings || nodePortResult == ValidationResult.HasWarnings, fieldResults, inputPortValidationResults) : GetErrorValidationResult(validationResult, nodeId, fieldResults, inputPortValidationResults, cultureInfo);
     }
 
     private NodeValidationResult Validate__NodePipeline_Application_Nodes_MaskApplyNode__Node(
@@ -200,8 +200,8 @@ namespace NodePipeline.Engine.Generated
         }
       };
       Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults;
-      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.MaskApply"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
-      return nodePortResult != ValidationResult.Error ? SuccessNodeValidationResult(nodePortResult == ValidationResult.Warning, nodeFieldValidationsResult, inputPortValidationResults) : GetErrorValidationResult(ValidationResult.Error, nodeId, nodeFieldValidationsResult, inputPortValidationResults, cultureInfo);
+      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.MaskApply"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
+      return nodePortResult != ValidationResult.HasErrors ? SuccessNodeValidationResult(nodePortResult == ValidationResult.HasWarnings, nodeFieldValidationsResult, inputPortValidationResults) : GetErrorValidationResult(ValidationResult.HasErrors, nodeId, nodeFieldValidationsResult, inputPortValidationResults, cultureInfo);
     }
 
     private NodeValidationResult Validate__NodePipeline_Application_Nodes_SaveImage2Node__Node(
@@ -215,8 +215,8 @@ namespace NodePipeline.Engine.Generated
     {
       var nodeFieldValidationsResult = new Dictionary<string, List<NodeFieldValidationResult>>();
       Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults;
-      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeType("NodePipeline.Application.Nodes.SaveImage2"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
-      return nodePortResult != ValidationResult.Error ? SuccessNodeValidationResult(nodePortResult == ValidationResult.Warning, nodeFieldValidationsResult, inputPortValidationResults) : GetErrorValidationResult(ValidationResult.Error, nodeId, nodeFieldValidationsResult, inputPortValidationResults, cultureInfo);
+      ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, NodeNamePrefixSettings.TrimNodeName("NodePipeline.Application.Nodes.SaveImage2"), nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
+      return nodePortResult != ValidationResult.HasErrors ? SuccessNodeValidationResult(nodePortResult == ValidationResult.HasWarnings, nodeFieldValidationsResult, inputPortValidationResults) : GetErrorValidationResult(ValidationResult.HasErrors, nodeId, nodeFieldValidationsResult, inputPortValidationResults, cultureInfo);
     }
 
     private NodeValidationResult Validate__NodePipeline_Application_Nodes_SaveImageNode__Node(
@@ -228,8 +228,8 @@ namespace NodePipeline.Engine.Generated
       IReadOnlyDictionary<NodePortKey, NodePortInfo> ports,
       CultureInfo cultureInfo)
     {
-      var result1 = ValidationResult.Success;
-      var dictionary = new Dictionary<string, List<NodeFieldValidationResult>>()
+      var validationResult = ValidationResult.Valid;
+      var fieldResults = new Dictionary<string, List<NodeFieldValidationResult>>()
       {
         {
           "FileName",
@@ -245,26 +245,26 @@ namespace NodePipeline.Engine.Generated
         }
       };
       NodeFieldValidationResult field1Result1 = CheckRequiredNodeParameter(nodeId, node.FileName, "FileName", cultureInfo);
-      dictionary["FileName"].Add(field1Result1);
-      UpdateValidationResult(field1Result1.Result, ref result1);
+      fieldResults["FileName"].Add(field1Result1);
+      UpdateValidationResult(field1Result1.Result, ref validationResult);
       NodeFieldValidationResult field2Result1 = CheckRequiredNodeParameter(nodeId, node.Extension, "Extension", cultureInfo);
-      dictionary["Extension"].Add(field2Result1);
-      UpdateValidationResult(field2Result1.Result, ref result1);
+      fieldResults["Extension"].Add(field2Result1);
+      UpdateValidationResult(field2Result1.Result, ref validationResult);
       // Throws when no validator of this type is registered, or when the registered one does not
       // validate strings.
       var field2Result2 = GetNodeFieldValidator<string>(typeof (Application.ExtensionValidator)).Validate(node.Extension);
-      dictionary["Extension"].Add(field2Result2);
-      UpdateValidationResult(field2Result2.Result, ref result1);
+      fieldResults["Extension"].Add(field2Result2);
+      UpdateValidationResult(field2Result2.Result, ref validationResult);
       NodeFieldValidationResult field3Result1 = CheckRequiredNodeParameter(nodeId, node.Directory, "Directory", cultureInfo);
-      dictionary["Directory"].Add(field3Result1);
-      UpdateValidationResult(field3Result1.Result, ref result1);
+      fieldResults["Directory"].Add(field3Result1);
+      UpdateValidationResult(field3Result1.Result, ref validationResult);
       Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults;
       // The node type name is passed as a literal here rather than trimmed from the class name.
       // The input ports are therefore looked up under that name.
       ValidationResult nodePortResult = ValidateNodePorts(pipelineId, nodeFactory, "FileImageDestination", nodeId, nodePortConnections, ports, out inputPortValidationResults, cultureInfo);
-      bool flag = result1 != ValidationResult.Error && nodePortResult != ValidationResult.Error;
-      UpdateValidationResult(nodePortResult, ref result1);
-      return flag ? SuccessNodeValidationResult(result1 == ValidationResult.Warning || nodePortResult == ValidationResult.Warning, dictionary, inputPortValidationResults) : GetErrorValidationResult(result1, nodeId, dictionary, inputPortValidationResults, cultureInfo);
+      bool isValid = validationResult != ValidationResult.HasErrors && nodePortResult != ValidationResult.HasErrors;
+      UpdateValidationResult(nodePortResult, ref validationResult);
+      return isValid ? SuccessNodeValidationResult(validationResult == ValidationResult.HasWarnings || nodePortResult == ValidationResult.HasWarnings, fieldResults, inputPortValidationResults) : GetErrorValidationResult(validationResult, nodeId, fieldResults, inputPortValidationResults, cultureInfo);
     }
 
     /// <summary>
@@ -308,21 +308,21 @@ namespace NodePipeline.Engine.Generated
       out Dictionary<string, List<NodeFieldValidationResult>> inputPortValidationResults,
       CultureInfo cultureInfo)
     {
-      var nodePortResult = ValidationResult.Success;
+      var nodePortResult = ValidationResult.Valid;
       inputPortValidationResults = new Dictionary<string, List<NodeFieldValidationResult>>();
       foreach (NodePortInfo nodeInputPort in nodeFactory.GetNodeInputPorts(pipelineId, nodeType, nodeId))
       {
         string key = NodeFieldCodeGenerator.GenerateFieldCode(nodeId, nodeInputPort.Name, nodeInputPort.Input ? FieldDirection.Input : FieldDirection.Output);
         inputPortValidationResults[key] = new List<NodeFieldValidationResult>();
-        bool flag = nodePortConnections.TryGetValue(GetNodeInputKey(nodeId, nodeInputPort.Name), out InputSource connection);
+        bool hasConnection = nodePortConnections.TryGetValue(GetNodeInputKey(nodeId, nodeInputPort.Name), out InputSource connection);
         // A required port with no entry, or a null entry, in the connection map is an error. An
         // optional unconnected port gets an empty list and leaves the result unchanged.
-        if (nodeInputPort.Required && (!flag || connection == null))
+        if (nodeInputPort.Required && (!hasConnection || connection == null))
         {
-          inputPortValidationResults[key].Add(new NodeFieldValidationResult(ValidationResult.Error, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.RequiredInputPortHasNoConnectionError", cultureInfo, nodeInputPort.Name, nodeId)));
-          UpdateValidationResult(ValidationResult.Error, ref nodePortResult);
+          inputPortValidationResults[key].Add(new NodeFieldValidationResult(ValidationResult.HasErrors, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.RequiredInputPortHasNoConnectionError", cultureInfo, nodeInputPort.Name, nodeId)));
+          UpdateValidationResult(ValidationResult.HasErrors, ref nodePortResult);
         }
-        else if (flag && connection != null)
+        else if (hasConnection && connection != null)
         {
           NodeFieldValidationResult result = ValidateInputPort(nodeId, nodeInputPort, connection, ports, cultureInfo);
           inputPortValidationResults[key].Add(result);
@@ -343,17 +343,17 @@ namespace NodePipeline.Engine.Generated
       // false. A source node or output name that is missing from the port map gives an error, not
       // an exception.
       if (!ports.TryGetValue(new NodePortKey(connection.NodeId, connection.OutputName, false), out NodePortInfo outputPort))
-        return new NodeFieldValidationResult(ValidationResult.Error, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.OutputPortNotFoundError", cultureInfo, connection.OutputName, connection.NodeId, inputPort.Name, nodeId));
+        return new NodeFieldValidationResult(ValidationResult.HasErrors, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.OutputPortNotFoundError", cultureInfo, connection.OutputName, connection.NodeId, inputPort.Name, nodeId));
       // Port types must be exactly equal. This check is done before nullability, so a type
       // mismatch is reported as an error even when nullability also differs.
       if (inputPort.Type != outputPort.Type)
-        return new NodeFieldValidationResult(ValidationResult.Error, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.PortsTypeMismatchError", cultureInfo, inputPort.Name, nodeId, inputPort.Type, connection.OutputName, connection.NodeId, outputPort.Type));
+        return new NodeFieldValidationResult(ValidationResult.HasErrors, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.PortsTypeMismatchError", cultureInfo, inputPort.Name, nodeId, inputPort.Type, connection.OutputName, connection.NodeId, outputPort.Type));
       // Ports with the same nullability always match once their types agree.
       if (inputPort.IsNullable == outputPort.IsNullable)
         return SuccessNodeFieldValidationResult();
       // Only a nullable output feeding a non-nullable input gives a warning, and it does not fail
       // the node. A non-nullable output feeding a nullable input passes.
-      return !inputPort.IsNullable && outputPort.IsNullable ? new NodeFieldValidationResult(ValidationResult.Warning, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.NullableAndNonNullablePortsConnectionWarning", cultureInfo, inputPort.Name, nodeId, inputPort.Type, connection.OutputName, connection.NodeId, outputPort.Type)) : SuccessNodeFieldValidationResult();
+      return !inputPort.IsNullable && outputPort.IsNullable ? new NodeFieldValidationResult(ValidationResult.HasWarnings, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.NullableAndNonNullablePortsConnectionWarning", cultureInfo, inputPort.Name, nodeId, inputPort.Type, connection.OutputName, connection.NodeId, outputPort.Type)) : SuccessNodeFieldValidationResult();
     }
 
     /// <summary>
@@ -377,7 +377,7 @@ namespace NodePipeline.Engine.Generated
       string nodeParameterName,
       CultureInfo cultureInfo)
     {
-      return nodeField.Value == null ? new NodeFieldValidationResult(ValidationResult.Error, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.RequiredNodeParameterValidationError", cultureInfo, nodeParameterName, nodeId)) : new NodeFieldValidationResult(ValidationResult.Success);
+      return nodeField.Value == null ? new NodeFieldValidationResult(ValidationResult.HasErrors, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.RequiredNodeParameterValidationError", cultureInfo, nodeParameterName, nodeId)) : new NodeFieldValidationResult(ValidationResult.Valid);
     }
 
     /// <summary>
@@ -389,7 +389,7 @@ namespace NodePipeline.Engine.Generated
       Dictionary<string, List<NodeFieldValidationResult>> fieldResults,
       Dictionary<string, List<NodeFieldValidationResult>> portResults)
     {
-      return new NodeValidationResult(hasWarnings ? ValidationResult.Warning : ValidationResult.Success, string.Empty, fieldResults.AsReadOnly(), portResults.AsReadOnly());
+      return new NodeValidationResult(hasWarnings ? ValidationResult.HasWarnings : ValidationResult.Valid, string.Empty, fieldResults.AsReadOnly(), portResults.AsReadOnly());
     }
 
     /// <summary>
@@ -403,34 +403,34 @@ namespace NodePipeline.Engine.Generated
       Dictionary<string, List<NodeFieldValidationResult>> portResults,
       CultureInfo cultureInfo) => new NodeValidationResult(validationResult, PipelineLocalizationProvider.GetLocalizedString("NodePipeline.Constants.ErrorMessages.NodeValidationError", cultureInfo, nodeId), fieldResults.AsReadOnly(), portResults.AsReadOnly());
 
-    private static NodeFieldValidationResult SuccessNodeFieldValidationResult() => new NodeFieldValidationResult(ValidationResult.Success);
+    private static NodeFieldValidationResult SuccessNodeFieldValidationResult() => new NodeFieldValidationResult(ValidationResult.Valid);
 
     /// <summary>
-    /// Merges a new result into a running one so that severity only rises: Success, then Warning,
-    /// then Error. A Warning never overwrites an Error, and a Success never lowers anything. For
-    /// example, merging Warning, Error, then Warning leaves Error.
+    /// Merges a new result into a running one so that severity only rises: Valid, then
+    /// HasWarnings, then HasErrors. HasWarnings never overwrites HasErrors, and Valid never lowers
+    /// anything. For example, merging HasWarnings, HasErrors, then HasWarnings leaves HasErrors.
     /// </summary>
     private static void UpdateValidationResult(
       ValidationResult validationResult,
       ref ValidationResult parametersValidationResult)
     {
       // An equal result or a Success can never raise the severity, so there is nothing to change.
-      if (validationResult == parametersValidationResult || validationResult == ValidationResult.Success)
+      if (validationResult == parametersValidationResult || validationResult == ValidationResult.Valid)
         return;
-      ValidationResult validationResult1;
+      ValidationResult newValidationResult;
       switch (validationResult)
       {
-        case ValidationResult.Warning when parametersValidationResult == ValidationResult.Success:
-          validationResult1 = ValidationResult.Warning;
+        case ValidationResult.HasWarnings when parametersValidationResult == ValidationResult.Valid:
+          newValidationResult = ValidationResult.HasWarnings;
           break;
-        case ValidationResult.Error when parametersValidationResult != ValidationResult.Error:
-          validationResult1 = ValidationResult.Error;
+        case ValidationResult.HasErrors when parametersValidationResult != ValidationResult.HasErrors:
+          newValidationResult = ValidationResult.HasErrors;
           break;
         default:
-          validationResult1 = parametersValidationResult;
+          newValidationResult = parametersValidationResult;
           break;
       }
-      parametersValidationResult = validationResult1;
+      parametersValidationResult = newValidationResult;
     }
   }
 }
