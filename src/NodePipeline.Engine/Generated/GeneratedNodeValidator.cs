@@ -101,7 +101,7 @@ namespace NodePipeline.Engine.Generated
             CultureInfo cultureInfo
             )
         {
-            var portsValidationResult = ValidationResult.Success;
+            var portsValidationResult = ValidationResult.Valid;
             inputPortValidationResults = new Dictionary<string, List<NodeFieldValidationResult>>();
 
             var nodeInputPorts = nodeFactory.GetNodeInputPorts(pipelineId, nodeType, nodeId);
@@ -115,7 +115,7 @@ namespace NodePipeline.Engine.Generated
                 if (inputPort.Required && (!inputPortExists || inputSource is null))
                 {
                     inputPortValidationResults[generatedName].Add(new NodeFieldValidationResult(
-                        ValidationResult.Error,
+                        ValidationResult.HasErrors,
                         PipelineLocalizationProvider.GetLocalizedString(
                             "NodePipeline.Constants.ErrorMessages.RequiredInputPortHasNoConnectionError",
                             cultureInfo,
@@ -123,7 +123,7 @@ namespace NodePipeline.Engine.Generated
                             nodeId
                         )));
 
-                    UpdateValidationResult(ValidationResult.Error, ref portsValidationResult);
+                    UpdateValidationResult(ValidationResult.HasErrors, ref portsValidationResult);
                     continue;
                 }
 
@@ -157,7 +157,7 @@ namespace NodePipeline.Engine.Generated
             if (!ports.TryGetValue(portKey, out var outputPort))
             {
                 return new NodeFieldValidationResult(
-                    ValidationResult.Error,
+                    ValidationResult.HasErrors,
                     PipelineLocalizationProvider.GetLocalizedString(
                         "NodePipeline.Constants.ErrorMessages.OutputPortNotFoundError", 
                         cultureInfo, 
@@ -170,7 +170,7 @@ namespace NodePipeline.Engine.Generated
             if (inputPort.Type != outputPort.Type)
             {
                 return new NodeFieldValidationResult(
-                    ValidationResult.Error,
+                    ValidationResult.HasErrors,
                     PipelineLocalizationProvider.GetLocalizedString(
                         "NodePipeline.Constants.ErrorMessages.PortsTypeMismatchError",
                         cultureInfo,
@@ -188,7 +188,7 @@ namespace NodePipeline.Engine.Generated
             if (!inputPort.IsNullable && outputPort.IsNullable)
             {
                 return new NodeFieldValidationResult(
-                    ValidationResult.Warning,
+                    ValidationResult.HasWarnings,
                     PipelineLocalizationProvider.GetLocalizedString(
                         "NodePipeline.Constants.ErrorMessages.NullableAndNonNullablePortsConnectionWarning",
                         cultureInfo,
@@ -216,19 +216,19 @@ namespace NodePipeline.Engine.Generated
         private NodeFieldValidationResult CheckRequiredNodeParameter<T>(string nodeId, NodeField<T> nodeField, string nodeParameterName, CultureInfo cultureInfo)
         {
             return nodeField.Value is null ? new NodeFieldValidationResult(
-                ValidationResult.Error,
+                ValidationResult.HasErrors,
                 PipelineLocalizationProvider.GetLocalizedString(
                     "NodePipeline.Constants.ErrorMessages.RequiredNodeParameterValidationError", 
                     cultureInfo,
                     nodeParameterName, 
-                    nodeId)) : new NodeFieldValidationResult(ValidationResult.Success);
+                    nodeId)) : new NodeFieldValidationResult(ValidationResult.Valid);
         }
         
         private static NodeValidationResult SuccessNodeValidationResult(
             bool hasWarnings, 
             Dictionary<string, List<NodeFieldValidationResult>> fieldResults,
             Dictionary<string, List<NodeFieldValidationResult>> portResults) =>
-            new NodeValidationResult(hasWarnings ? ValidationResult.Warning : ValidationResult.Success, string.Empty, fieldResults.AsReadOnly(), portResults.AsReadOnly());
+            new NodeValidationResult(hasWarnings ? ValidationResult.HasWarnings : ValidationResult.Valid, string.Empty, fieldResults.AsReadOnly(), portResults.AsReadOnly());
         
         private NodeValidationResult GetErrorValidationResult(
             ValidationResult validationResult,
@@ -245,18 +245,18 @@ namespace NodePipeline.Engine.Generated
                 portResults.AsReadOnly());
         
         private static NodeFieldValidationResult SuccessNodeFieldValidationResult() =>
-            new NodeFieldValidationResult(ValidationResult.Success);
+            new NodeFieldValidationResult(ValidationResult.Valid);
 
         private static void UpdateValidationResult(ValidationResult validationResult,
             ref ValidationResult parametersValidationResult)
         {
-            if(validationResult == parametersValidationResult || validationResult == ValidationResult.Success)
+            if(validationResult == parametersValidationResult || validationResult == ValidationResult.Valid)
                 return;
 
             parametersValidationResult = validationResult switch
             {
-                ValidationResult.Warning => parametersValidationResult == ValidationResult.Error ? ValidationResult.Error : ValidationResult.Warning,
-                ValidationResult.Error => ValidationResult.Error,
+                ValidationResult.HasWarnings => parametersValidationResult == ValidationResult.HasErrors ? ValidationResult.HasErrors : ValidationResult.HasWarnings,
+                ValidationResult.HasErrors => ValidationResult.HasErrors,
                 _ => parametersValidationResult
             };
         }
